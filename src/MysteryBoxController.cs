@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MysteryBoxController : MonoBehaviour
+{
+    public int boxId = 0;
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class NewCoinController : MonoBehaviour {
+
+	void Start () {
+    }
+    void Update () {
+
+	}
+}
