@@ -306,7 +306,7 @@ public class ARSceneController : MonoBehaviour
         yield return null;
 		AsyncOperation ao = SceneManager.LoadSceneAsync(Scenes.MAP_SCENE);
 		while (!ao.isDone){yield return null;}
-		MapScene.instance.StartConnectAndJoin();
+		com.game.sybero.PokemonDemo.Instance.ConnectPhoton();
         SceneProgress.Hide(false);
     }
 
@@ -322,7 +322,7 @@ public class ARSceneController : MonoBehaviour
 		yield return null;
 		AsyncOperation ao = SceneManager.LoadSceneAsync(Scenes.MAP_SCENE);
 		while (!ao.isDone) { yield return null; }
-		MapScene.instance.StartConnectAndJoin();
+		com.game.sybero.PokemonDemo.Instance.ConnectPhoton();
 		SceneProgress.Hide(false);
 	}
 

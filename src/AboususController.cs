@@ -4,7 +4,6 @@ using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using AssemblyCSharp;
-using Assets.Scripts.Utils;
 
 /// <summary>
 /// Loaded additively over another scene; back and Escape unload only this scene, leaving the

@@ -291,7 +291,7 @@ public class BoxARSceneController : MonoBehaviour
             yield return null;
         }
         // Relies on the map scene having set its instance by the time loading is done.
-        MapScene.instance.StartConnectAndJoin();
+        com.game.sybero.PokemonDemo.Instance.ConnectPhoton();
         SceneProgress.Hide();
     }
 
@@ -305,7 +305,7 @@ public class BoxARSceneController : MonoBehaviour
         {
             yield return null;
         }
-        MapScene.instance.StartConnectAndJoin();
+        com.game.sybero.PokemonDemo.Instance.ConnectPhoton();
         SceneProgress.Hide();
     }
 

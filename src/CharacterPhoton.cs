@@ -1,4 +1,5 @@
 using UnityEngine;
+using Mapbox.Unity.Utilities;
 
 /// <summary>
 /// Only the locally owned instance registers itself as GameManager's player and capsuleCharacter.

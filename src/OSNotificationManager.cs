@@ -1,5 +1,4 @@
 using UnityEngine;
-using OneSignalPush.MiniJSON;
 using System;
 using AssemblyCSharp;
 using UnityEngine.SceneManagement;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using TouchScript.Gestures.Simple;
 using TouchScript.Gestures;
 using System.Collections.Generic;
 using TouchScript;

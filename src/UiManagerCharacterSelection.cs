@@ -25,7 +25,7 @@ public class UiManagerCharacterSelection : MonoBehaviour
 
     public CharacterCustume c;
     public CharacterCustume1 c1;
-    public CharacterCustumeGirl4 c2;
+    public CharacterCustumeGirl1 c2;
     public CharacterCustumeGirl2 c3;
     public CharacterCustumeGirl3 c4;
 	public SceneProgress SceneProgress;

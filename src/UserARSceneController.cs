@@ -348,7 +348,7 @@ public class UserARSceneController : MonoBehaviour {
             yield return null;
         }
 
-        MapScene.instance.StartConnectAndJoin();
+        com.game.sybero.PokemonDemo.Instance.ConnectPhoton();
         SceneProgress.Hide(false);
 
     }
@@ -367,7 +367,7 @@ public class UserARSceneController : MonoBehaviour {
             yield return null;
         }
 
-        MapScene.instance.StartConnectAndJoin();
+        com.game.sybero.PokemonDemo.Instance.ConnectPhoton();
         SceneProgress.Hide(false);
 
     }

@@ -1,27 +1,18 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Mapbox.Unity.MeshGeneration.Factories;
 using Mapbox.Unity.Utilities;
 using Mapbox.Unity.Map;
-using Mapbox.Unity.MeshGeneration.Modifiers;
-using Mapbox.Unity.MeshGeneration.Data;
 using UnityEngine;
-using Mapbox.Unity.Location;
 using AssemblyCSharp;
 using TouchScript.Gestures;
 using System.Linq;
-using Mapbox.Json;
 using LoginResponse;
 using MyCoinsModel;
 using UnityEngine.SceneManagement;
 using ExitGames.Client.Photon;
 using UnityEngine.UI;
-using InfinityCode.RealTimePVP;
 using MyRoomResponse;
-using LaunchPadResponse;
-using UnityEngine.Networking;
-using WalletAddressResponse;
 
 namespace com.game.sybero
 {
