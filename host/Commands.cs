@@ -137,12 +137,21 @@ namespace Host
             return null;
         }
 
-        static GameObject FindObject(string name) => UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
+        /// <summary>The object with pointer handlers named NAME, or else the one whose label shows NAME.</summary>
+        static GameObject FindObject(string name)
+            => Find<MonoBehaviour>(name, c => c is IEventSystemHandler)?.gameObject;
 
-        static T Find<T>(string name) where T : Component
-            => UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.name == name && c.isActiveAndEnabledSafe());
+        /// <summary>The active control named NAME, or else the one whose label shows NAME.</summary>
+        static T Find<T>(string name, Func<T, bool> kind = null) where T : Behaviour
+        {
+            // The topmost scene's first, as the top screen covers those beneath it.
+            var all = UnityEngine.Object.FindObjectsOfType<T>().Where(c => c.isActiveAndEnabled && (kind == null || kind(c)))
+                .OrderByDescending(c => SceneIndex(c.gameObject.scene)).ToArray();
+            return all.FirstOrDefault(c => c.name == name) ?? all.FirstOrDefault(c => c.GetComponentsInChildren<Text>().Any(t => t.text == name));
+        }
 
-        static bool isActiveAndEnabledSafe(this Component c) => !(c is Behaviour b) || b.isActiveAndEnabled;
+        static int SceneIndex(UnityEngine.SceneManagement.Scene scene)
+            => Enumerable.Range(0, UnityEngine.SceneManagement.SceneManager.sceneCount).LastOrDefault(i => UnityEngine.SceneManagement.SceneManager.GetSceneAt(i).Equals(scene), -1);
 
         /// <summary>The screen as text: the loaded scenes, the active texts, input fields and buttons, and what the camera sees.</summary>
         public static string Screen()
@@ -158,7 +167,7 @@ namespace Host
                 if (go.GetComponent<InputField>() is InputField input && input.isActiveAndEnabled)
                     sb.AppendLine("  [" + go.name + ": " + input.text + "]");
                 if (go.GetComponent<Button>() is Button b && b.isActiveAndEnabled)
-                    sb.AppendLine("  (" + go.name + ")" + (b.interactable ? "" : " off"));
+                    sb.AppendLine("  (" + go.name + ")" + (b.image != null && b.image.sprite != null && !string.IsNullOrEmpty(b.image.sprite.name) ? " " + b.image.sprite.name : "") + (b.interactable ? "" : " off"));
                 if (go.tag == "Coin" || go.tag == "Box" || go.tag == "Character")
                 {
                     var cam = Camera.main;

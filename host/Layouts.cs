@@ -10,7 +10,7 @@ using UnityEngine.UI;
 
 namespace Host
 {
-    public static class Layouts
+    public static partial class Layouts
     {
         public static void Register()
         {
@@ -18,11 +18,16 @@ namespace Host
             Engine.RegisterScene("RegisterScene", () => Controller<RegisterController>());
             Engine.RegisterScene(Scenes.LOGIN_SCENE, Login);
             Engine.RegisterScene(Scenes.TERMS_OF_USE_SCENE, () => Controller<TermsOfUseController>());
+            RegisterSelection();
+            RegisterMap();
+            RegisterAR();
+            RegisterMenu();
+            RegisterStore();
         }
 
         static void Splash()
         {
-            Controller<SplashScene>();
+            Controller<SplashScene>().AlertDialog.gameObject.SetActive(false);
             var music = new GameObject("BackgroundMusicManager");
             music.AddComponent<AudioSource>();
             music.AddComponent<BackgroundMusicManager>();
@@ -50,7 +55,7 @@ namespace Host
         /// <summary>
         /// Creates a child named after each unset inspector field of an object, UI or other component
         /// type (a button with its image; a game script filled the same way), and a blank asset for
-        /// each sprite, material or texture field.
+        /// each sprite, material or texture field (three for an array of them).
         /// </summary>
         public static void Fill(Component owner)
         {
@@ -72,6 +77,12 @@ namespace Host
                 return asset;
             }
             if (type == typeof(Texture2D)) return new Texture2D(1, 1) { name = name };
+            if (type.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(type.GetElementType()) && !typeof(Component).IsAssignableFrom(type.GetElementType()))
+            {
+                var items = Array.CreateInstance(type.GetElementType(), 3);
+                for (int i = 0; i < items.Length; i++) items.SetValue(Make(type.GetElementType(), name + i, parent), i);
+                return items;
+            }
             if (type != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract)) return null;
             var go = new GameObject(name);
             go.transform.SetParent(parent, false);

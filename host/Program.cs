@@ -9,7 +9,9 @@ namespace Host
     {
         public static void Main()
         {
-            Debug.Sink = line => Console.Error.WriteLine("  log: " + line);
+            // The scripts' log lines go to game.log in the working folder, away from the screen.
+            var log = new System.IO.StreamWriter("game.log") { AutoFlush = true };
+            Debug.Sink = log.WriteLine;
             Commands.Start();
             Console.WriteLine(Commands.Screen());
             Console.WriteLine("Commands: " + Commands.Help);

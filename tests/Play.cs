@@ -28,7 +28,12 @@ namespace Tests
         public static void NewDevice()
         {
             _ = Server.Value;
+            Debug.Sink = line => { if (line.StartsWith("Exception")) Console.Error.WriteLine(line); };
             Engine.Reset();
+            PhotonNetwork.ResetServer();
+            com.game.sybero.PlayerLocationService.listener = null;
+            // A new launch: Unity IAP is initialised again, with the new store screen as its listener.
+            typeof(IAPPurchaser).GetField("m_StoreController", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
             PlayerPrefs.Reload();
             Host.Layouts.Register();
@@ -68,6 +73,17 @@ namespace Tests
         }
 
         public static string Email() => "player" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
+
+        /// <summary>A new player, signed up and logged in through the login screen; answers the email.</summary>
+        public static string LogIn()
+        {
+            var email = Email();
+            SignUp(email, "secret123");
+            Open("LoginScene");
+            Do("type InputUserEmail " + email, "type InputUserPassword secret123", "click ButtonLogin");
+            Config.SetLoggedIn(true);
+            return email;
+        }
 
         /// <summary>A signed-up player with the given email and password.</summary>
         public static void SignUp(string email, string password)

@@ -158,6 +158,7 @@ public static class PhotonNetwork
             return false;
         }
         var receivers = options?.Receivers ?? ReceiverGroup.Others;
+        if (receivers != ReceiverGroup.MasterClient || !isMasterClient) SentToOthers.Add((eventCode, eventContent));
         if (receivers == ReceiverGroup.All || (receivers == ReceiverGroup.MasterClient && isMasterClient))
             Deliver(player, eventCode, eventContent);
         return true;
@@ -265,6 +266,9 @@ public static class PhotonNetwork
 
     // ---- test entries ----
 
+    /// <summary>Test entry: the events this client raised for the other clients of its room.</summary>
+    public static readonly List<(byte code, object content)> SentToOthers = new List<(byte, object)>();
+
     /// <summary>Test entry: another client joins this client's room with these properties (OnPhotonPlayerConnected a frame later).</summary>
     public static PhotonPlayer AddRemotePlayer(string nickName, Hashtable properties = null)
     {
@@ -314,6 +318,7 @@ public static class PhotonNetwork
         room = null;
         player = new PhotonPlayer(-1, "");
         OnEventCall = null;
+        SentToOthers.Clear();
         PhotonVoiceNetwork.Reset();
     }
 }

@@ -84,8 +84,8 @@ namespace com.game.sybero
 			}
 
 			// The order must match the writer: latitude, longitude, then the sender's ID.
-			float latitude = (float)stream.ReceiveNext ();
-			float longitude = (float)stream.ReceiveNext ();
+			float latitude = (float)(double)stream.ReceiveNext ();
+			float longitude = (float)(double)stream.ReceiveNext ();
 			PhotonID = (int)stream.ReceiveNext ();
 			ObjectPosition myAvatar = GetComponent<ObjectPosition> ();
 			GeoPoint loc = new GeoPoint (latitude, longitude);

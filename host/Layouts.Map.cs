@@ -1,0 +1,108 @@
+// The layout of the map (DemoMapScene) and the Resources it loads: the coin and the five
+// characters that Photon instantiates.
+using System;
+using AssemblyCSharp;
+using com.game.sybero;
+using Mapbox.Unity.Map;
+using Mapbox.Utils;
+using TouchScript.Gestures;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public static partial class Layouts
+    {
+        static readonly Type[] Avatars = { typeof(CharacterCustume), typeof(CharacterCustume1), typeof(CharacterCustumeGirl1), typeof(CharacterCustumeGirl2), typeof(CharacterCustumeGirl1) };
+
+        static void RegisterMap()
+        {
+            Engine.RegisterScene(Scenes.MAP_SCENE, Map);
+            Resources.Register("NewBitcoin", Engine.BuildAsset(() => MapObject("NewBitcoin", "Coin", typeof(BitcoinController))));
+            for (int i = 0; i < Avatars.Length; i++)
+            {
+                var avatar = Avatars[i];
+                var name = "Character" + i;
+                Resources.Register(name, Engine.BuildAsset(() => Character(name, avatar)));
+            }
+        }
+
+        /// <summary>An object placed on the map by latitude and longitude, tagged and tappable.</summary>
+        static GameObject MapObject(string name, string tag, params Type[] components)
+        {
+            var go = new GameObject(name) { tag = tag };
+            go.AddComponent<ObjectPosition>();
+            go.AddComponent<BoxCollider>().size = new Vector3(10, 10, 10);
+            foreach (var t in components) go.AddComponent(t);
+            return go;
+        }
+
+        /// <summary>The dress groups that the avatar scripts look up, each with a few items.</summary>
+        static void Dress(Transform avatar)
+        {
+            foreach (var group in new[] { "hairGroup", "upbodyGroup", "downBodyGroup", "glassGroup", "eyesGroup", "shoeGroup" })
+            {
+                var g = new GameObject(group).transform;
+                g.SetParent(avatar, false);
+                for (int i = 0; i < 3; i++) new GameObject(group + i).transform.SetParent(g, false);
+            }
+        }
+
+        static GameObject Character(string prefab, Type avatar)
+        {
+            var go = MapObject(prefab, "Character");
+            go.AddComponent<Animator>();
+            go.AddComponent<PhotonView>();
+            go.AddComponent<SyncCharacter>();
+            go.AddComponent<PhotonVoiceRecorder>();
+            Dress(go.transform);
+            var name = new GameObject("PlayerName").AddComponent<TextMesh>();
+            name.transform.SetParent(go.transform, false);
+            var display = go.AddComponent<DisplayPlayerName>();
+            display.txtPlayerName = name;
+            Fill(go.AddComponent(avatar));
+            var custume = go.GetComponent(avatar);
+            avatar.GetField("txtPlayerName")?.SetValue(custume, name);
+            return go;
+        }
+
+        static void Map()
+        {
+            var demo = new GameObject("PokemonDemo").AddComponent<PokemonDemo>();
+            demo.restClient = demo.gameObject.AddComponent<RestClient>();
+            demo.player = MapObject("Player", "Untagged", typeof(SingleFingerRotationGesture));
+            demo.player_loc = new GameObject("PlayerLocationService").AddComponent<PlayerLocationService>();
+
+            // The map is centred where the device is, as the map view of the scene is set to.
+            demo._map = new GameObject("Map").AddComponent<AbstractMap>();
+            var fix = Input.location.lastData;
+            demo._map.Initialize(new Vector2d(fix.latitude, fix.longitude), 16);
+            demo._map.gameObject.AddComponent<ScreenTransformGesture>();
+            demo.mainMap = new GameObject("mainMap", typeof(MeshRenderer), typeof(GoogleStaticMap));
+            demo.newMap = new GameObject("newMap", typeof(MeshRenderer), typeof(GoogleStaticMap));
+
+            demo.mapCamera = new GameObject("MapCamera") { tag = "MainCamera" }.AddComponent<Camera>();
+            demo.mapCamera.fieldOfView = 90;
+            demo.mapCamera.transform.position = new Vector3(0, 120, -120);
+            demo.mapCamera.transform.rotation = Quaternion.Euler(45, 0, 0);
+            var click = demo.mapCamera.gameObject.AddComponent<ClickController>();
+            click.PlayerObject = demo.player;
+            click.RestClient = demo.restClient;
+            click.BoxPrefab = Engine.BuildAsset(() => MapObject("MysteryBox", "Box", typeof(MeshRenderer), typeof(MysteryBoxController)));
+            click.BoxMaterials = new[] { new Material(), new Material(), new Material(), new Material() };
+            Fill(click);
+
+            demo.PushTalkButton = Engine.BuildAsset(() =>
+            {
+                var talk = new GameObject("TalkButton").AddComponent<PlayerTalkButton>();
+                Fill(talk);
+                return talk.gameObject;
+            });
+            Fill(demo);
+            demo.PlayerListContent.transform.SetParent(demo.PlayersListView.transform, false);
+            Make(typeof(Text), "Label", demo.ShowPlayers.transform);
+            new GameObject("EventSystem", typeof(EventSystem)) { tag = "EventSystem" };
+        }
+    }
+}
