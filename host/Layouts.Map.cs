@@ -103,6 +103,7 @@ namespace Host
             demo.PlayerListContent.transform.SetParent(demo.PlayersListView.transform, false);
             Make(typeof(Text), "Label", demo.ShowPlayers.transform);
             new GameObject("EventSystem", typeof(EventSystem)) { tag = "EventSystem" };
+            Groups(demo);
         }
     }
 }
