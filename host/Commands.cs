@@ -141,13 +141,14 @@ namespace Host
         static GameObject FindObject(string name)
             => Find<MonoBehaviour>(name, c => c is IEventSystemHandler)?.gameObject;
 
-        /// <summary>The active control named NAME, or else the one whose label shows NAME.</summary>
+        /// <summary>The active control named NAME, or else the one whose label or picture shows NAME.</summary>
         static T Find<T>(string name, Func<T, bool> kind = null) where T : Behaviour
         {
             // The topmost scene's first, as the top screen covers those beneath it.
             var all = UnityEngine.Object.FindObjectsOfType<T>().Where(c => c.isActiveAndEnabled && (kind == null || kind(c)))
                 .OrderByDescending(c => SceneIndex(c.gameObject.scene)).ToArray();
-            return all.FirstOrDefault(c => c.name == name) ?? all.FirstOrDefault(c => c.GetComponentsInChildren<Text>().Any(t => t.text == name));
+            return all.FirstOrDefault(c => c.name == name) ?? all.FirstOrDefault(c => c.GetComponentsInChildren<Text>().Any(t => t.text == name))
+                ?? all.FirstOrDefault(c => c is Selectable s && s.image != null && s.image.sprite != null && s.image.sprite.name == name);
         }
 
         static int SceneIndex(UnityEngine.SceneManagement.Scene scene)

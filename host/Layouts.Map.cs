@@ -38,17 +38,6 @@ namespace Host
             return go;
         }
 
-        /// <summary>The dress groups that the avatar scripts look up, each with a few items.</summary>
-        static void Dress(Transform avatar)
-        {
-            foreach (var group in new[] { "hairGroup", "upbodyGroup", "downBodyGroup", "glassGroup", "eyesGroup", "shoeGroup" })
-            {
-                var g = new GameObject(group).transform;
-                g.SetParent(avatar, false);
-                for (int i = 0; i < 3; i++) new GameObject(group + i).transform.SetParent(g, false);
-            }
-        }
-
         static GameObject Character(string prefab, Type avatar)
         {
             var go = MapObject(prefab, "Character");
@@ -102,6 +91,7 @@ namespace Host
             Fill(demo);
             demo.PlayerListContent.transform.SetParent(demo.PlayersListView.transform, false);
             Make(typeof(Text), "Label", demo.ShowPlayers.transform);
+            ((Text)Make(typeof(Text), "BlockMessage", demo.BlockPanel.transform)).text = "Your location jumped too far: play is blocked for five minutes.";
             new GameObject("EventSystem", typeof(EventSystem)) { tag = "EventSystem" };
             Groups(demo);
         }

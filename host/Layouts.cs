@@ -44,6 +44,17 @@ namespace Host
                 c.transform.SetParent(popup, false);
         }
 
+        /// <summary>The dress groups that the avatar scripts look up, each with a few items.</summary>
+        static void Dress(Transform avatar)
+        {
+            foreach (var group in new[] { "hairGroup", "upbodyGroup", "downBodyGroup", "glassGroup", "eyesGroup", "shoeGroup" })
+            {
+                var g = new GameObject(group).transform;
+                g.SetParent(avatar, false);
+                for (int i = 0; i < 3; i++) new GameObject(group + i).transform.SetParent(g, false);
+            }
+        }
+
         /// <summary>A root object named after the script, holding it, with every inspector field filled.</summary>
         static T Controller<T>() where T : MonoBehaviour
         {

@@ -521,6 +521,8 @@ namespace UnityEngine
             }
             else Debug.Log("Scene '" + name + "' has no layout here: it loads as an empty scene.");
             WakeAll(All.Where(g => g.transform.parentValue == null && g.sceneValue.HasValue && g.sceneValue.Value.Equals(scene)).ToArray());
+            // Its scripts start on the next frame, which runs before the scene is shown.
+            NextFrame(() => { });
         }
 
         /// <summary>Clears every scene, object, queue and saved setting kept in memory (for tests).</summary>
