@@ -1,13 +1,14 @@
 #!/usr/bin/env bash
 # Starts the game's server stand-in on this machine and the game beside it, pointing the game's
 # server address at the stand-in through the http_proxy setting. Type commands; 'quit' ends both.
+# Saved settings and the log stay in the folder it is started from.
 set -e
-cd "$(dirname "$0")"
+here="$(cd "$(dirname "$0")" && pwd)"
 port=${GAME_SERVER_PORT:-5080}
-dotnet build stubs/GameServer/GameServer.csproj -v q -nologo >/dev/null
-dotnet build host/Host.csproj -v q -nologo >/dev/null
-dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll --urls "http://127.0.0.1:$port" >/dev/null &
+dotnet build "$here/stubs/GameServer/GameServer.csproj" -v q -nologo >/dev/null
+dotnet build "$here/host/Host.csproj" -v q -nologo >/dev/null
+dotnet "$here/stubs/GameServer/bin/Debug/net10.0/GameServer.dll" --urls "http://127.0.0.1:$port" >/dev/null &
 server=$!
 trap 'kill $server 2>/dev/null' EXIT
 until (exec 3<>"/dev/tcp/127.0.0.1/$port") 2>/dev/null; do sleep 0.2; done
-http_proxy="http://127.0.0.1:$port" dotnet host/bin/Debug/net10.0/Host.dll
+http_proxy="http://127.0.0.1:$port" dotnet "$here/host/bin/Debug/net10.0/Host.dll"
