@@ -1,6 +1,7 @@
 // The host's typed commands: each one is delivered as the device would deliver it, then frames
 // run until nothing asked for is pending, and the screen is printed as text.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
@@ -48,9 +49,10 @@ namespace Host
             switch (p[0].ToLowerInvariant())
             {
                 case "click":
-                    var button = Find<Button>(p[1]);
-                    if (button == null) return "No button named " + p[1] + " on the screen.";
-                    if (!button.interactable) return p[1] + " is not interactable now.";
+                    var label = line.Substring(p[0].Length).Trim();
+                    var button = Find<Button>(label);
+                    if (button == null) return "No button named " + label + " on the screen.";
+                    if (!button.interactable) return label + " is not interactable now.";
                     button.Press();
                     return null;
                 case "type":
@@ -78,7 +80,7 @@ namespace Host
                     return null;
                 case "press":
                 case "release":
-                    return Pointer(p[1], p[0] == "press");
+                    return Pointer(line.Substring(p[0].Length).Trim(), p[0] == "press");
                 case "gps":
                     Input.SetLocation(F(p[1]), F(p[2]), ++fixTime);
                     return null;
@@ -154,13 +156,17 @@ namespace Host
         static int SceneIndex(UnityEngine.SceneManagement.Scene scene)
             => Enumerable.Range(0, UnityEngine.SceneManagement.SceneManager.sceneCount).LastOrDefault(i => UnityEngine.SceneManagement.SceneManager.GetSceneAt(i).Equals(scene), -1);
 
+        static IEnumerable<Transform> InOrder(Transform t) => new[] { t }.Concat(t.Cast<Transform>().SelectMany(InOrder));
+
         /// <summary>The screen as text: the loaded scenes, the active texts, input fields and buttons, and what the camera sees.</summary>
         public static string Screen()
         {
             var sb = new StringBuilder();
             var scenes = Enumerable.Range(0, UnityEngine.SceneManagement.SceneManager.sceneCount).Select(i => UnityEngine.SceneManagement.SceneManager.GetSceneAt(i).name);
             sb.AppendLine("[scenes: " + string.Join(", ", scenes) + "]");
-            foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>())
+            // In the order of the hierarchy (each object before its children, by sibling order), as lists are laid out.
+            var live = UnityEngine.Object.FindObjectsOfType<Transform>();
+            foreach (var t in live.Where(t => t.parent == null).SelectMany(InOrder).Intersect(live))
             {
                 var go = t.gameObject;
                 if (go.GetComponent<Text>() is Text text && text.isActiveAndEnabled && text.text.Length > 0)

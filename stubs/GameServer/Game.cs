@@ -111,7 +111,7 @@ namespace GameServer
                 ["getAllMyMistryBox"] = For("user_id", MyBoxes),
                 ["mistryBoxRedeemRequest"] = For("user_id", RedeemBox),
                 ["redeemCode"] = For("user_id", RedeemCode),
-                ["getAllPlans"] = AllPlans,
+                ["getAllPlans"] = For("user_id", AllPlans),
                 ["updateUserScore"] = For("user_id", UpdateScore),
                 ["userAttack"] = For("user_id", Attack),
                 ["notifications"] = For("user_id", Notifications),
@@ -359,7 +359,7 @@ namespace GameServer
             return mine.Count == 0 ? Fail("No notifications", ("data", mine)) : Ok("Notifications", ("data", mine));
         }
 
-        object AllPlans(Call c) => Ok("Plans", ("base_path", c.BaseUrl + "/images/plans/"), ("data", Plans.Select(p => new
+        object AllPlans(Call c, User user) => Ok("Plans", ("base_path", c.BaseUrl + "/images/plans/"), ("data", Plans.Select(p => new
         {
             id = p.Id, image = "plan" + p.Id + ".png", store_key = p.Key, plan_for = "all", plan_name = p.Name,
             points = p.Points, price = p.Price, status = "1", created = started,
@@ -490,7 +490,8 @@ namespace GameServer
             int roomId = c.Int("room_id");
             if (user.RoomId == 0 || user.RoomId != roomId)
                 return Fail("You are not a member of this room", ("data", Array.Empty<object>()));
-            return Ok("Chat history", ("data", chat.Where(l => l.RoomId == roomId).Select(ChatData)));
+            // Newest first: GroupManager puts each line of the history at the top of the chat.
+            return Ok("Chat history", ("data", chat.Where(l => l.RoomId == roomId).Reverse().Select(ChatData)));
         }
 
         object SaveChat(Call c, User user)

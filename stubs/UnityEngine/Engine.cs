@@ -114,6 +114,8 @@ namespace UnityEngine
         {
             if (mb.awoken || mb.destroyed || !mb.gameObject.activeInHierarchy) return;
             mb.awoken = true;
+            // Its Start is owed: a frame runs before the next command, as a frame runs before the next touch.
+            NextFrame(() => { });
             Call(mb, "Awake");
         }
 
@@ -228,6 +230,9 @@ namespace UnityEngine
             var co = new Coroutine(owner, routine);
             Advance(co);
             if (!co.done) Coroutines.Add(co);
+            // One that waits for the next frame is owed it before the next command (a click's "yield return null"
+            // resumes in the frame after the one that handles the click).
+            if (!co.done && co.wait == null) NextFrame(() => NextFrame(() => { }));
             return co;
         }
 
