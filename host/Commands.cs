@@ -38,6 +38,11 @@ namespace Host
             {
                 message = "Could not read that command. " + Help;
             }
+            catch (Exception ex)
+            {
+                // As the engine's event system does: a script's error is logged and the game goes on.
+                Debug.LogException(ex);
+            }
             if (parts.Length > 0 && parts[0] != "show") Engine.RunUntilIdle();
             return (message != null ? message + "\n" : "") + Screen();
         }

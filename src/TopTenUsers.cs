@@ -144,7 +144,7 @@ public class TopTenUsers : MonoBehaviour
         LoginResponse.LoginModel RegisterResponseItem = Config.GetLoginData();
         int UserId = RegisterResponseItem.response.data.id;
         ProgressDialog.SetActive(true);
-		RClient.FollowUnFollowUser(UserId.ToString(), followUserId, mgroup.response.data.room_id.ToString(), (string response) =>
+		RClient.FollowUnFollowUser(UserId.ToString(), followUserId, (mgroup == null ? "" : mgroup.response.data.room_id.ToString()), (string response) =>
         {
             ProgressDialog.SetActive(false);
 			CommonResponse.ResponseModel FollowUnFollowUserResponse = JsonReader.Deserialize <CommonResponse.ResponseModel> (response);

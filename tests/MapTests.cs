@@ -26,6 +26,10 @@ namespace Tests
             return Do(FormattableString.Invariant($"tap {at.x} {at.y}"));
         }
 
+        /// <summary>Whether a tap on the object reaches it (nothing stands in front of it).</summary>
+        static bool InFront(GameObject go)
+            => Physics.Raycast(Camera.main.ScreenPointToRay(Camera.main.WorldToScreenPoint(go.transform.position)), out var hit) && hit.transform.gameObject == go;
+
         static float Metres(GameObject a, GameObject b)
         {
             var (pa, pb) = (a.GetComponent<ObjectPosition>(), b.GetComponent<ObjectPosition>());
@@ -95,7 +99,7 @@ namespace Tests
             Assert.True(UnityEngine.Object.FindObjectOfType<PokemonDemo>().BlockPanel.activeSelf);
 
             var player = GameObject.Find("Player");
-            var coin = GameObject.FindGameObjectsWithTag("Coin").OrderBy(c => Metres(player, c)).First();
+            var coin = GameObject.FindGameObjectsWithTag("Coin").Where(InFront).OrderBy(c => Metres(player, c)).First();
             Assert.Contains("[scenes: DemoMapScene]", Tap(coin));
 
             PlayerPrefs.SetInt("key_blocked", (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 300);
@@ -115,16 +119,16 @@ namespace Tests
             Assert.Equal(250, Config.GetLoginData().response.data.satoshi);
 
             var demo = UnityEngine.Object.FindObjectOfType<PokemonDemo>();
-            Do("flick 700 960 700 1400", "wait 0.1");
+            Do("flick 300 1850 800 1850", "wait 0.1");
             float turned = demo.player.transform.localEulerAngles.y;
             Assert.NotEqual(0f, turned);
             Assert.Equal((360 - turned) % 360, demo.Compass.transform.localEulerAngles.z, 1);
 
-            Do("pinch 540 960 200 600");
+            Do("pinch 540 1850 200 600");
             Assert.Equal(80f, demo.mapCamera.fieldOfView);
-            for (int i = 0; i < 5; i++) Do("pinch 540 960 200 600");
+            for (int i = 0; i < 5; i++) Do("pinch 540 1850 200 600");
             Assert.Equal(60f, demo.mapCamera.fieldOfView);
-            for (int i = 0; i < 10; i++) Do("pinch 540 960 600 200");
+            for (int i = 0; i < 10; i++) Do("pinch 540 1850 600 200");
             Assert.Equal(120f, demo.mapCamera.fieldOfView);
         }
 
@@ -133,7 +137,7 @@ namespace Tests
         {
             OnMap();
             var player = GameObject.Find("Player");
-            var coins = GameObject.FindGameObjectsWithTag("Coin").OrderBy(c => Metres(player, c)).ToArray();
+            var coins = GameObject.FindGameObjectsWithTag("Coin").Where(InFront).OrderBy(c => Metres(player, c)).ToArray();
             Assert.True(Metres(player, coins.Last()) > 50);
             Assert.Contains("[scenes: DemoMapScene]", Tap(coins.Last()));
 
@@ -147,7 +151,7 @@ namespace Tests
             Open("DemoMapScene");
             Do("wait 3");
             player = GameObject.Find("Player");
-            var box = GameObject.FindGameObjectsWithTag("Box").OrderBy(b => Metres(player, b)).First();
+            var box = GameObject.FindGameObjectsWithTag("Box").Where(InFront).OrderBy(b => Metres(player, b)).First();
             int boxId = box.GetComponent<MysteryBoxController>().boxId;
             Assert.Contains("[scenes: BoxARScene]", Tap(box));
             Assert.Equal(boxId, Config.getSelectedBox());
