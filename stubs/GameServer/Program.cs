@@ -21,6 +21,9 @@ namespace GameServer
             "getAllPlans", "getAllMyMistryBox", "notifications",
         };
 
+        /// <summary>For tests: while set, the server is down for maintenance and every API request answers 503.</summary>
+        public static volatile bool Unavailable;
+
         /// <summary>
         /// Builds the app; without a --urls setting it listens on http://127.0.0.1:5080. The game's
         /// state is the <see cref="Game"/> singleton in app.Services.
@@ -37,6 +40,8 @@ namespace GameServer
             app.MapMethods("/admin/api/users/{name}.json", new[] { "GET", "POST" }, async (HttpContext http, string name, Game game) =>
             {
                 var request = http.Request;
+                if (Unavailable)
+                    return Results.StatusCode(StatusCodes.Status503ServiceUnavailable);
                 if (!game.Answers(name))
                     return Results.NotFound();
                 if (HttpMethods.IsGet(request.Method) && !Reads.Contains(name))

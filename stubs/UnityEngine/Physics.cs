@@ -134,7 +134,15 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity, angularVelocity;
-        public bool isKinematic, useGravity = true;
+        public bool useGravity = true;
+        bool kinematic;
+
+        /// <summary>A kinematic body is moved only by its transform: making one kinematic stops it.</summary>
+        public bool isKinematic
+        {
+            get => kinematic;
+            set { kinematic = value; if (value) velocity = angularVelocity = Vector3.zero; }
+        }
         public float mass = 1, drag, angularDrag = 0.05f;
         readonly HashSet<Collider> touching = new HashSet<Collider>();
 
