@@ -290,13 +290,6 @@ namespace UnityEngine
             Coroutines.RemoveAll(c => c.done);
         }
 
-        internal static void StopCoroutine(Coroutine co) { if (co != null) co.done = true; }
-
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (var co in Coroutines.Where(c => c.owner == owner && c.stack.Contains(routine))) co.done = true;
-        }
-
         internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (var co in Coroutines.Where(c => ReferenceEquals(c.owner, owner))) co.done = true;
@@ -314,9 +307,6 @@ namespace UnityEngine
 
         internal static void CancelInvoke(MonoBehaviour target, string method)
             => Invocations.RemoveAll(i => ReferenceEquals(i.target, target) && (method == null || i.method == method));
-
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-            => Invocations.Any(i => ReferenceEquals(i.target, target) && i.method == method);
 
         static void RunInvocations()
         {
@@ -587,7 +577,6 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; }
         public float progress => isDone ? 1 : 0;
-        public bool allowSceneActivation = true;
     }
 
     public static class Time
@@ -597,10 +586,8 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
         public static float deltaTime => fixedStep * timeScale;
-        public static float unscaledDeltaTime => fixedStep;
         public static float fixedDeltaTime => fixedStep * timeScale;
         public static int frameCount { get; internal set; }
-        public static float realtimeSinceStartup => unscaledTime;
     }
 
     public static class Debug

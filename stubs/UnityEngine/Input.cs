@@ -16,14 +16,13 @@ namespace UnityEngine
         public Vector2 position;
         public Vector2 deltaPosition;
         public TouchPhase phase;
-        public int tapCount;
     }
 
     public enum LocationServiceStatus { Stopped, Initializing, Running, Failed }
 
     public struct LocationInfo
     {
-        public float latitude, longitude, altitude, horizontalAccuracy, verticalAccuracy;
+        public float latitude, longitude, altitude, horizontalAccuracy;
         public double timestamp;
     }
 
@@ -35,14 +34,12 @@ namespace UnityEngine
         public LocationServiceStatus status => !started ? LocationServiceStatus.Stopped : hasFix ? LocationServiceStatus.Running : LocationServiceStatus.Initializing;
         public LocationInfo lastData { get; internal set; }
         public void Start() => started = true;
-        public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters = 10) => started = true;
         public void Stop() => started = false;
     }
 
     public class Compass
     {
-        public bool enabled;
-        public float trueHeading, magneticHeading;
+        public float trueHeading;
     }
 
     public static class Input
@@ -86,11 +83,9 @@ namespace UnityEngine
         }
 
         public static Touch[] touches => current.touches;
-        public static int touchCount => current.touches.Length;
         public static Touch GetTouch(int index) => current.touches[index];
         public static Vector3 mousePosition => lastMouse;
         public static bool GetMouseButtonDown(int button) => button == 0 && current.mouseDown;
-        public static bool GetMouseButton(int button) => button == 0 && current.mouseDown;
         public static bool GetKeyDown(KeyCode key) => current.keys.Contains(key);
         public static bool GetKey(KeyCode key) => current.keys.Contains(key);
 

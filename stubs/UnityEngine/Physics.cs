@@ -10,7 +10,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView = 60;
-        public float nearClipPlane = 0.3f, farClipPlane = 1000;
 
         public static Camera main
         {
@@ -44,7 +43,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
         public Rigidbody attachedRigidbody => GetComponent<Rigidbody>();
 
         internal bool Live => enabled && gameObject.activeInHierarchy && Engine.IsLive(gameObject);
@@ -96,21 +94,6 @@ namespace UnityEngine
         }
     }
 
-    public class SphereCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f;
-
-        internal override (Vector3 min, Vector3 max) Bounds()
-        {
-            var c = transform.TransformPoint(center);
-            var s = lossy() * radius;
-            return (c - new Vector3(s, s, s), c + new Vector3(s, s, s));
-        }
-
-        float lossy() { var l = transform.lossyScale; return Mathf.Max(Mathf.Abs(l.x), Mathf.Max(Mathf.Abs(l.y), Mathf.Abs(l.z))); }
-    }
-
     public struct RaycastHit
     {
         public Collider collider;
@@ -133,7 +116,7 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        public Vector3 velocity, angularVelocity;
+        public Vector3 velocity;
         public bool useGravity = true;
         bool kinematic;
 
@@ -141,9 +124,9 @@ namespace UnityEngine
         public bool isKinematic
         {
             get => kinematic;
-            set { kinematic = value; if (value) velocity = angularVelocity = Vector3.zero; }
+            set { kinematic = value; if (value) velocity = Vector3.zero; }
         }
-        public float mass = 1, drag, angularDrag = 0.05f;
+        public float mass = 1;
         readonly HashSet<Collider> touching = new HashSet<Collider>();
 
         public Vector3 position { get => transform.position; set => transform.position = value; }
@@ -159,8 +142,6 @@ namespace UnityEngine
                 default: velocity += force; break;
             }
         }
-
-        public void MovePosition(Vector3 p) => transform.position = p;
 
         internal void Step()
         {
@@ -187,7 +168,6 @@ namespace UnityEngine
 
     public class CharacterController : Collider
     {
-        public bool isGrounded => true;
         public void Move(Vector3 motion) => transform.position += motion;
     }
 

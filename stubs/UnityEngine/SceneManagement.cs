@@ -20,8 +20,6 @@ namespace UnityEngine.SceneManagement
 
         public bool isLoaded => Engine.Loaded.Contains(this);
 
-        public bool IsValid() => handle != 0 || name != null;
-
         public GameObject[] GetRootGameObjects()
         {
             var self = this;
@@ -37,8 +35,6 @@ namespace UnityEngine.SceneManagement
         public static int sceneCount => Engine.Loaded.Count;
 
         public static Scene GetSceneAt(int index) => Engine.Loaded[index];
-
-        public static Scene GetActiveScene() => Engine.ActiveScene ?? default;
 
         public static Scene GetSceneByName(string name) => Engine.Loaded.FirstOrDefault(s => s.name == name);
 

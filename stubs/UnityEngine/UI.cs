@@ -12,8 +12,6 @@ namespace UnityEngine.UI
     public class Graphic : MonoBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
-        public Material material;
         public RectTransform rectTransform => (RectTransform)transform;
     }
 
@@ -28,13 +26,6 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public Sprite sprite;
-        public float fillAmount = 1;
-        public bool preserveAspect;
-    }
-
-    public class RawImage : MaskableGraphic
-    {
-        public Texture texture;
     }
 
     public class Selectable : MonoBehaviour
@@ -97,18 +88,4 @@ namespace UnityEngine.UI
         void LateUpdate() => m_Keyboard = null;
     }
 
-    public class Toggle : Selectable
-    {
-        public bool isOn;
-    }
-
-    public class ScrollRect : MonoBehaviour
-    {
-        public RectTransform content;
-        public float verticalNormalizedPosition;
-    }
-
-    public class LayoutElement : MonoBehaviour { }
-
-    public class Canvas : MonoBehaviour { }
 }
