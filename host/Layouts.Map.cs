@@ -1,9 +1,11 @@
 // The layout of the map (DemoMapScene) and the Resources it loads: the coin and the five
-// characters that Photon instantiates.
+// characters that Photon instantiates (each with its network, movement, camera and name parts).
 using System;
+using System.Reflection;
 using AssemblyCSharp;
 using com.game.sybero;
 using Mapbox.Unity.Map;
+using Mapbox.Unity.Utilities;
 using Mapbox.Utils;
 using TouchScript.Gestures;
 using UnityEngine;
@@ -38,16 +40,31 @@ namespace Host
             return go;
         }
 
+        /// <summary>
+        /// A character: its network parts (view, map position sync, the owner's registration with
+        /// GameManager, voice), arrow-key movement, its dress groups, its own camera behind and above
+        /// it that FollowCamera keeps there (a prefab can point only at its own parts), and the name
+        /// above it, facing that camera.
+        /// </summary>
         static GameObject Character(string prefab, Type avatar)
         {
             var go = MapObject(prefab, "Character");
             go.AddComponent<Animator>();
             go.AddComponent<PhotonView>();
             go.AddComponent<SyncCharacter>();
+            go.AddComponent<CharacterPhoton>();
             go.AddComponent<PhotonVoiceRecorder>();
+            go.AddComponent<CharacterController>();
+            go.AddComponent<SimpleController>();
             Dress(go.transform);
+            var cam = new GameObject("CharacterCamera").AddComponent<Camera>();
+            cam.transform.SetParent(go.transform, false);
+            cam.transform.localPosition = new Vector3(0, 3, -6);
+            go.AddComponent<FollowCamera>().Cam = cam;
             var name = new GameObject("PlayerName").AddComponent<TextMesh>();
             name.transform.SetParent(go.transform, false);
+            name.transform.localPosition = new Vector3(0, 2, 0);
+            name.gameObject.AddComponent<LookAtCamera>().target = cam.gameObject;
             var display = go.AddComponent<DisplayPlayerName>();
             display.txtPlayerName = name;
             Fill(go.AddComponent(avatar));
@@ -89,11 +106,27 @@ namespace Host
                 return talk.gameObject;
             });
             Fill(demo);
+            demo.AlertDialog.gameObject.SetActive(false);
             demo.PlayerListContent.transform.SetParent(demo.PlayersListView.transform, false);
             Make(typeof(Text), "Label", demo.ShowPlayers.transform);
             ((Text)Make(typeof(Text), "BlockMessage", demo.BlockPanel.transform)).text = "Your location jumped too far: play is blocked for five minutes.";
             new GameObject("EventSystem", typeof(EventSystem)) { tag = "EventSystem" };
             Groups(demo);
+            MapboxAttribution();
+        }
+
+        /// <summary>
+        /// The map view's Mapbox attribution: the Mapbox mark opens its page, and the two answers
+        /// to sharing location data with Mapbox (keep / stop).
+        /// </summary>
+        static void MapboxAttribution()
+        {
+            var attribution = new GameObject("MapboxAttribution").transform;
+            var link = ((Button)Make(typeof(Button), "MapboxLink", attribution)).gameObject.AddComponent<OpenUrlOnButtonClick>();
+            typeof(OpenUrlOnButtonClick).GetField("_url", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(link, "https://www.mapbox.com/about/maps/");
+            var keep = ((Button)Make(typeof(Button), "TelemetryKeepSharing", attribution)).gameObject.AddComponent<TelemetryConfigurationButton>();
+            typeof(TelemetryConfigurationButton).GetField("_booleanValue", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(keep, true);
+            ((Button)Make(typeof(Button), "TelemetryStopSharing", attribution)).gameObject.AddComponent<TelemetryConfigurationButton>();
         }
     }
 }
