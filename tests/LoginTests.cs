@@ -54,15 +54,17 @@ namespace Tests
             var email = Email();
             SignUp(email, "secret123");
             Open("LoginScene");
-            Assert.Contains("TextMessage: Please Enter Email", Do("click ButtonLogin"));
-            Do("type InputUserEmail " + email);
-            Assert.Contains("TextMessage: Please Enter Password", Do("click ButtonLogin"));
-
-            Do("type InputUserPassword wrongpass");
+            Do("type InputUserEmail " + email, "type InputUserPassword wrongpass");
             Assert.Contains("TextMessage: Invalid username or password", Do("click ButtonLogin"));
             Assert.False(PlayerPrefs.HasKey("key_login"));
+            Assert.DoesNotContain("Invalid username or password", Do("click ButtonOk"));
 
-            Do("type InputUserPassword secret123");
+            Do("type InputUserPassword");
+            Assert.Contains("TextMessage: Please Enter Password", Do("click ButtonLogin"));
+            Do("type InputUserEmail");
+            Assert.Contains("TextMessage: Please Enter Email", Do("click ButtonLogin"));
+
+            Do("type InputUserEmail " + email, "type InputUserPassword secret123");
             Assert.Contains("[scenes: TermsOfUseScene]", Do("click ButtonLogin"));
             Assert.Equal(email, Config.GetLoginData().response.data.email);
         }

@@ -114,8 +114,6 @@ namespace UnityEngine
         {
             if (mb.awoken || mb.destroyed || !mb.gameObject.activeInHierarchy) return;
             mb.awoken = true;
-            // Its Start is owed: a frame runs before the next command, as a frame runs before the next touch.
-            NextFrame(() => { });
             Call(mb, "Awake");
         }
 
@@ -125,6 +123,8 @@ namespace UnityEngine
             bool on = mb.isActiveAndEnabled;
             if (on == mb.onEnabledState) return;
             mb.onEnabledState = on;
+            // A Start still owed runs in a frame before the next command, as a frame runs before the next touch.
+            if (on && !mb.started) NextFrame(() => { });
             Call(mb, on ? "OnEnable" : "OnDisable");
         }
 
@@ -516,8 +516,6 @@ namespace UnityEngine
             }
             else Debug.Log("Scene '" + name + "' has no layout here: it loads as an empty scene.");
             WakeAll(All.Where(g => g.transform.parentValue == null && g.sceneValue.HasValue && g.sceneValue.Value.Equals(scene)).ToArray());
-            // Its scripts start on the next frame, which runs before the scene is shown.
-            NextFrame(() => { });
         }
 
         /// <summary>Clears every scene, object, queue and saved setting kept in memory (for tests).</summary>
