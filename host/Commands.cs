@@ -167,7 +167,8 @@ namespace Host
         public static string Screen()
         {
             var sb = new StringBuilder();
-            var scenes = Enumerable.Range(0, UnityEngine.SceneManagement.SceneManager.sceneCount).Select(i => UnityEngine.SceneManagement.SceneManager.GetSceneAt(i).name);
+            var scenes = Enumerable.Range(0, UnityEngine.SceneManagement.SceneManager.sceneCount).Select(i => UnityEngine.SceneManagement.SceneManager.GetSceneAt(i).name)
+                .Select(name => Engine.HasLayout(name) ? name : name + " (no layout here: empty)");
             sb.AppendLine("[scenes: " + string.Join(", ", scenes) + "]");
             // In the order of the hierarchy (each object before its children, by sibling order), as lists are laid out.
             var live = UnityEngine.Object.FindObjectsOfType<Transform>();

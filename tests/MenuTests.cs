@@ -25,7 +25,7 @@ namespace Tests
                 ("Help", "HelpScene"), ("PrivacyPolicy", "PrivacyPolicyScene"), ("CustomCharacter", "CharacterSelection"),
             })
             {
-                Assert.Contains("[scenes: DemoMapScene, GameMenuScene, " + scene + "]", Do("click " + button));
+                Assert.Contains("[scenes: DemoMapScene, GameMenuScene, " + scene, Do("click " + button));
                 SceneManager.UnloadSceneAsync(scene);
                 Engine.RunUntilIdle();
             }

@@ -40,7 +40,7 @@ namespace Tests
                 log = StartAndSubscribe("push-2");
                 Assert.Contains(log, l => l.StartsWith("Response") && l.Contains("Device token updated"));
                 OneSignal.OpenNotification("Hi");
-                Assert.StartsWith("[scenes: SplashScene, Notifications]", Do("wait 0.1"));
+                Assert.StartsWith("[scenes: SplashScene, Notifications", Do("wait 0.1"));
             }
             finally { OneSignal.SetTestPlayerId(null); }
         }

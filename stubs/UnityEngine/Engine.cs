@@ -35,6 +35,8 @@ namespace UnityEngine
         /// <summary>The host registers the layout of each scene under its name.</summary>
         public static void RegisterScene(string name, Action builder) => Builders[name] = builder;
 
+        public static bool HasLayout(string name) => Builders.ContainsKey(name);
+
         /// <summary>Builds objects outside any scene (prefabs, Resources): their scripts run only in their copies.</summary>
         public static T BuildAsset<T>(Func<T> builder)
         {
