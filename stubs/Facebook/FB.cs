@@ -2,7 +2,6 @@
 // succeeds; a login answers cancelled unless a test has set the signed-in profile
 // (FB.TestProfile), in which case the user is logged in and FB.API answers that profile.
 // Answers come a frame later, as the SDK's do.
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -12,19 +11,16 @@ namespace Facebook.Unity
     public delegate void HideUnityDelegate(bool isUnityShown);
     public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
-    public enum HttpMethod { GET, POST, DELETE }
+    public enum HttpMethod { GET }
 
     public interface IResult
     {
         string Error { get; }
         IDictionary<string, object> ResultDictionary { get; }
-        string RawResult { get; }
-        bool Cancelled { get; }
     }
 
     public interface ILoginResult : IResult
     {
-        AccessToken AccessToken { get; }
     }
 
     public interface IGraphResult : IResult
@@ -35,26 +31,11 @@ namespace Facebook.Unity
     {
         public string Error { get; set; }
         public IDictionary<string, object> ResultDictionary { get; set; } = new Dictionary<string, object>();
-        public string RawResult { get; set; }
-        public bool Cancelled { get; set; }
-        public AccessToken AccessToken { get; set; }
     }
 
     public class AccessToken
     {
-        public AccessToken(string tokenString, string userId, DateTime expirationTime, IEnumerable<string> permissions)
-        {
-            TokenString = tokenString;
-            UserId = userId;
-            ExpirationTime = expirationTime;
-            Permissions = permissions;
-        }
-
         public static AccessToken CurrentAccessToken { get; internal set; }
-        public string TokenString { get; }
-        public string UserId { get; }
-        public DateTime ExpirationTime { get; }
-        public IEnumerable<string> Permissions { get; }
     }
 
     public static class FB
@@ -65,9 +46,8 @@ namespace Facebook.Unity
 
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn { get; private set; }
-        public static string AppId { get; private set; } = "stand-in";
 
-        public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
+        public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null)
         {
             IsInitialized = true;
             if (onInitComplete != null) Engine.NextFrame(() => onInitComplete());
@@ -82,18 +62,12 @@ namespace Facebook.Unity
             if (profile != null)
             {
                 IsLoggedIn = true;
-                string id = profile.TryGetValue("id", out var v) ? v as string : null;
-                AccessToken.CurrentAccessToken = new AccessToken("stand-in-token", id, DateTime.UtcNow.AddDays(60),
-                    permissions ?? new string[0]);
-                result.AccessToken = AccessToken.CurrentAccessToken;
-                result.RawResult = "{}";
+                AccessToken.CurrentAccessToken = new AccessToken();
             }
             else
             {
                 IsLoggedIn = false;
                 AccessToken.CurrentAccessToken = null;
-                result.Cancelled = true;
-                result.RawResult = "{\"cancelled\":true}";
             }
             if (callback != null) Engine.NextFrame(() => callback(result));
         }
@@ -104,7 +78,7 @@ namespace Facebook.Unity
             AccessToken.CurrentAccessToken = null;
         }
 
-        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
+        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null)
         {
             var result = new Result();
             if (IsLoggedIn && TestProfile != null)

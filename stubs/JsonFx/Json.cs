@@ -16,8 +16,6 @@ namespace JsonFx.Json
         };
 
         public static T Deserialize<T>(string value) => JsonConvert.DeserializeObject<T>(value, Settings);
-
-        public static object Deserialize(string value, System.Type type) => JsonConvert.DeserializeObject(value, type, Settings);
     }
 
     public class JsonWriter

@@ -2,7 +2,7 @@
 // creating rooms and leaving answer through the PUN callbacks, sent by name to the scripts of the
 // loaded scenes a frame later (the settings' auto-join-lobby is off: a connection answers
 // OnConnectedToPhoton and OnConnectedToMaster). RaiseEvent reaches OnEventCall of the receivers
-// (this client only for ReceiverGroup.All, or MasterClient when it is the master), room and player
+// (this client only for ReceiverGroup.All), room and player
 // properties are kept, Instantiate clones a Resources prefab owned by this client, and the views of
 // this client are serialized in writing mode 10 times a second. Leaving a room destroys the objects
 // instantiated in it. No other clients exist unless a test adds one (the test entries at the end).
@@ -158,8 +158,8 @@ public static class PhotonNetwork
             return false;
         }
         var receivers = options?.Receivers ?? ReceiverGroup.Others;
-        if (receivers != ReceiverGroup.MasterClient || !isMasterClient) SentToOthers.Add((eventCode, eventContent));
-        if (receivers == ReceiverGroup.All || (receivers == ReceiverGroup.MasterClient && isMasterClient))
+        SentToOthers.Add((eventCode, eventContent));
+        if (receivers == ReceiverGroup.All)
             Deliver(player, eventCode, eventContent);
         return true;
     }
@@ -279,17 +279,6 @@ public static class PhotonNetwork
         var inRoom = room;
         UnityEngine.Engine.NextFrame(() => { if (room == inRoom) Send("OnPhotonPlayerConnected", other); });
         return other;
-    }
-
-    /// <summary>Test entry: that client leaves the room; its objects go (OnPhotonPlayerDisconnected a frame later).</summary>
-    public static void RemoveRemotePlayer(PhotonPlayer other)
-    {
-        if (room == null || other == player || !room.Players.Remove(other)) return;
-        foreach (var (root, _) in spawned.Where(s => s.ownerId == other.ID).ToArray())
-            if (root) UnityEngine.Object.Destroy(root);
-        spawned.RemoveAll(s => s.ownerId == other.ID);
-        var inRoom = room;
-        UnityEngine.Engine.NextFrame(() => { if (room == inRoom) Send("OnPhotonPlayerDisconnected", other); });
     }
 
     /// <summary>Test entry: that client raises an event that reaches this client (OnEventCall a frame later).</summary>

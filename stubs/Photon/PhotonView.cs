@@ -1,8 +1,7 @@
 // Stand-in for Photon PUN (which plays a one-client, in-process game server here): networked
-// objects. A view observes the components of its object listed in ObservedComponents (when that is
-// empty: every component of its object with an OnPhotonSerializeView, in component order); the
-// views of this client are serialized in writing mode (PhotonNetwork does it, 10 times a second),
-// and a test can hand a view the data that its remote owner would send.
+// objects. A view observes every component of its object with an OnPhotonSerializeView, in
+// component order; the views of this client are serialized in writing mode (PhotonNetwork does
+// it, 10 times a second), and a test can hand a view the data that its remote owner would send.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,9 +11,6 @@ using UnityEngine;
 
 public class PhotonView : UnityEngine.MonoBehaviour
 {
-    /// <summary>The inspector's list of observed components.</summary>
-    public List<Component> ObservedComponents = new List<Component>();
-
     /// <summary>Actor number of the owner; 0 for an object of a scene (owned by the master client).</summary>
     internal int ownerId;
 
@@ -27,7 +23,7 @@ public class PhotonView : UnityEngine.MonoBehaviour
     public void ReceiveUpdate(params object[] values)
     {
         var stream = new PhotonStream(false, values);
-        var info = new PhotonMessageInfo(PhotonPlayer.Find(ownerId), this);
+        var info = new PhotonMessageInfo();
         foreach (var c in Observed())
         {
             try { SerializeMethod(c.GetType()).Invoke(c, new object[] { stream, info }); }
@@ -38,7 +34,7 @@ public class PhotonView : UnityEngine.MonoBehaviour
     internal void Write()
     {
         var stream = new PhotonStream(true, null);
-        var info = new PhotonMessageInfo(PhotonNetwork.player, this);
+        var info = new PhotonMessageInfo();
         foreach (var c in Observed())
         {
             try { SerializeMethod(c.GetType()).Invoke(c, new object[] { stream, info }); }
@@ -49,8 +45,7 @@ public class PhotonView : UnityEngine.MonoBehaviour
 
     IEnumerable<Component> Observed()
     {
-        var list = ObservedComponents != null && ObservedComponents.Count > 0 ? ObservedComponents : GetComponents<Component>().ToList();
-        return list.Where(c => c != null && c != this && SerializeMethod(c.GetType()) != null).ToArray();
+        return GetComponents<Component>().Where(c => c != null && c != this && SerializeMethod(c.GetType()) != null).ToArray();
     }
 
     static readonly Dictionary<Type, MethodInfo> Methods = new Dictionary<Type, MethodInfo>();
@@ -97,12 +92,4 @@ public class PhotonStream
 
 public struct PhotonMessageInfo
 {
-    public readonly PhotonPlayer sender;
-    public readonly PhotonView photonView;
-
-    public PhotonMessageInfo(PhotonPlayer sender, PhotonView view)
-    {
-        this.sender = sender;
-        photonView = view;
-    }
 }

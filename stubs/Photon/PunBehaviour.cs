@@ -1,6 +1,5 @@
 // Stand-in for Photon PUN (which plays a one-client, in-process game server here): the script base
 // classes. The PUN callbacks are sent by name to the scripts of the loaded scenes (see PhotonNetwork).
-using UnityEngine;
 
 namespace Photon
 {

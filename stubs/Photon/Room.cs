@@ -1,6 +1,5 @@
 // Stand-in for Photon PUN (which plays a one-client, in-process game server here): players, rooms
 // and the options the scripts pass. Room and player properties are kept as they are set.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using ExitGames.Client.Photon;
@@ -19,13 +18,11 @@ public class PhotonPlayer
     public string name => NickName;
     public Hashtable CustomProperties { get; } = new Hashtable();
 
-    public void SetCustomProperties(Hashtable propertiesToSet, Hashtable expectedValues = null, bool webForward = false)
+    public void SetCustomProperties(Hashtable propertiesToSet)
         => CustomProperties.Merge(propertiesToSet);
 
     /// <summary>A player of the room this client is in, by actor number; null outside a room.</summary>
     public static PhotonPlayer Find(int ID) => PhotonNetwork.room?.Players.Find(p => p.ID == ID);
-
-    public override string ToString() => "#" + ID + " '" + NickName + "'";
 }
 
 public class Room
@@ -60,7 +57,7 @@ public class TypedLobby
     public static readonly TypedLobby Default = new TypedLobby();
 }
 
-public enum ReceiverGroup { Others = 0, All = 1, MasterClient = 2 }
+public enum ReceiverGroup { Others = 0, All = 1 }
 
 public class RaiseEventOptions
 {

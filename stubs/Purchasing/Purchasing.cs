@@ -9,31 +9,24 @@ using UnityEngine.Purchasing.Extension;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum ProductType { Consumable }
 
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum InitializationFailureReason { NoProductsAvailable }
 
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum PurchaseProcessingResult { Complete }
 
-    public enum PurchaseFailureReason
-    {
-        PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid,
-        UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown
-    }
+    public enum PurchaseFailureReason { PaymentDeclined }
 
     public class ProductDefinition
     {
-        public ProductDefinition(string id, string storeSpecificId, ProductType type)
+        public ProductDefinition(string id, string storeSpecificId)
         {
             this.id = id;
             this.storeSpecificId = storeSpecificId;
-            this.type = type;
         }
 
         public string id { get; }
         public string storeSpecificId { get; }
-        public ProductType type { get; }
-        public bool enabled => true;
 
         public override bool Equals(object obj) => obj is ProductDefinition other && other.id == id;
         public override int GetHashCode() => id?.GetHashCode() ?? 0;
@@ -45,9 +38,6 @@ namespace UnityEngine.Purchasing
 
         public ProductDefinition definition { get; }
         public bool availableToPurchase => true;
-        public bool hasReceipt => receipt != null;
-        public string receipt { get; internal set; }
-        public string transactionID { get; internal set; }
     }
 
     public class ProductCollection
@@ -56,17 +46,11 @@ namespace UnityEngine.Purchasing
 
         internal ProductCollection(IEnumerable<Product> products) => this.products = products.ToList();
 
-        public Product[] all => products.ToArray();
-        public HashSet<Product> set => new HashSet<Product>(products);
         public Product WithID(string id) => products.FirstOrDefault(p => p.definition.id == id);
-        public Product WithStoreSpecificID(string id) => products.FirstOrDefault(p => p.definition.storeSpecificId == id);
     }
 
     public class PurchaseEventArgs
     {
-        public PurchaseEventArgs(Product purchasedProduct) => this.purchasedProduct = purchasedProduct;
-
-        public Product purchasedProduct { get; }
     }
 
     public interface IStoreListener
@@ -80,21 +64,15 @@ namespace UnityEngine.Purchasing
     public interface IStoreController
     {
         ProductCollection products { get; }
-        void InitiatePurchase(Product product, string payload);
-        void InitiatePurchase(string productId, string payload);
         void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
-        void ConfirmPendingPurchase(Product product);
     }
-
-    public interface IStoreExtension { }
 
     public interface IExtensionProvider
     {
-        T GetExtension<T>() where T : IStoreExtension;
+        T GetExtension<T>();
     }
 
-    public interface IAppleExtensions : IStoreExtension
+    public interface IAppleExtensions
     {
         void RestoreTransactions(Action<bool> callback);
     }
@@ -121,7 +99,7 @@ namespace UnityEngine.Purchasing
     {
         ConfigurationBuilder() { }
 
-        public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) => new ConfigurationBuilder();
+        public static ConfigurationBuilder Instance(IPurchasingModule first) => new ConfigurationBuilder();
 
         /// <summary>The products asked for; a product id added a second time is ignored, as Unity IAP does.</summary>
         public HashSet<ProductDefinition> products { get; } = new HashSet<ProductDefinition>();
@@ -130,12 +108,12 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {
-            products.Add(new ProductDefinition(id, id, type));
+            products.Add(new ProductDefinition(id, id));
             return this;
         }
     }
 
-    public class StandardPurchasingModule : AbstractPurchasingModule
+    public class StandardPurchasingModule : IPurchasingModule
     {
         static readonly StandardPurchasingModule instance = new StandardPurchasingModule();
         static readonly List<string> approved = new List<string>();
@@ -164,7 +142,6 @@ namespace UnityEngine.Purchasing
         class Store : IStoreController
         {
             readonly IStoreListener listener;
-            int transactions;
 
             public Store(IStoreListener listener, List<Product> products)
             {
@@ -174,7 +151,7 @@ namespace UnityEngine.Purchasing
 
             public ProductCollection products { get; }
 
-            public void InitiatePurchase(Product product, string payload)
+            public void InitiatePurchase(Product product)
             {
                 if (product == null) return;
                 bool paid = StandardPurchasingModule.TakeApproval(product.definition.id);
@@ -185,32 +162,14 @@ namespace UnityEngine.Purchasing
                         listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
                         return;
                     }
-                    product.transactionID = "stand-in-" + (++transactions);
-                    product.receipt = "{\"Store\":\"fake\",\"TransactionID\":\"" + product.transactionID + "\"}";
-                    listener.ProcessPurchase(new PurchaseEventArgs(product));
+                    listener.ProcessPurchase(new PurchaseEventArgs());
                 });
             }
-
-            public void InitiatePurchase(string productId, string payload)
-            {
-                var product = products.WithID(productId);
-                if (product == null)
-                {
-                    var unknown = new Product(new ProductDefinition(productId, productId, ProductType.Consumable));
-                    Engine.NextFrame(() => listener.OnPurchaseFailed(unknown, PurchaseFailureReason.ProductUnavailable));
-                    return;
-                }
-                InitiatePurchase(product, payload);
-            }
-
-            public void InitiatePurchase(Product product) => InitiatePurchase(product, "");
-            public void InitiatePurchase(string productId) => InitiatePurchase(productId, "");
-            public void ConfirmPendingPurchase(Product product) { }
         }
 
         class Extensions : IExtensionProvider, IAppleExtensions
         {
-            public T GetExtension<T>() where T : IStoreExtension => this is T t ? t : default(T);
+            public T GetExtension<T>() => this is T t ? t : default(T);
 
             // Nothing was ever bought, so there is nothing to restore.
             public void RestoreTransactions(Action<bool> callback) => Engine.NextFrame(() => callback(true));
@@ -221,6 +180,4 @@ namespace UnityEngine.Purchasing
 namespace UnityEngine.Purchasing.Extension
 {
     public interface IPurchasingModule { }
-
-    public abstract class AbstractPurchasingModule : IPurchasingModule { }
 }

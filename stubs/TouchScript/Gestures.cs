@@ -3,8 +3,8 @@
 // frame by frame (at the end of each frame) and handed to every enabled gesture of the loaded
 // scenes (no hit test on the gesture's object): a flick is one touch that moved at least
 // MinDistance (cm) in its last FlickTime seconds and was lifted (Flicked); a transform is two
-// touches, DeltaScale the ratio of their spreads between frames (TransformStarted, Transformed,
-// TransformCompleted). Subclasses (UIGesture) get touchesBegan/Moved/Ended and setState as in TouchScript.
+// touches, DeltaScale the ratio of their spreads between frames (Transformed). Subclasses
+// (UIGesture) get touchesBegan/Moved/Ended and setState as in TouchScript.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,14 +18,13 @@ namespace TouchScript
         internal TouchPoint(int id, Vector2 position)
         {
             Id = id;
-            Position = PreviousPosition = InitialPosition = position;
+            Position = PreviousPosition = position;
         }
 
         public int Id { get; }
         public Vector2 Position { get; internal set; }
         /// <summary>Where the touch was before its last move.</summary>
         public Vector2 PreviousPosition { get; internal set; }
-        public Vector2 InitialPosition { get; }
     }
 
     /// <summary>Follows Input's touches and hands them to the enabled gestures once a frame.</summary>
@@ -81,15 +80,12 @@ namespace TouchScript.Gestures
 {
     public abstract class Gesture : MonoBehaviour
     {
-        public enum GestureState { Possible, Began, Changed, Ended, Cancelled, Failed, Recognized = Ended }
+        public enum GestureState { Possible, Began, Changed, Ended, Failed, Recognized = Ended }
 
         readonly List<TouchPoint> activeTouches = new List<TouchPoint>();
         Vector2 cachedScreenPosition, cachedPreviousScreenPosition;
 
-        public event EventHandler<EventArgs> StateChanged;
-
         public GestureState State { get; private set; }
-        public GestureState PreviousState { get; private set; }
         public int NumTouches => activeTouches.Count;
         public IList<TouchPoint> ActiveTouches => activeTouches.AsReadOnly();
 
@@ -110,19 +106,12 @@ namespace TouchScript.Gestures
         {
             TouchManager.Remove(this);
             activeTouches.Clear();
-            if (State == GestureState.Began || State == GestureState.Changed) setState(GestureState.Cancelled);
             ResetState();
         }
 
         protected virtual void OnDestroy() => TouchManager.Remove(this);
 
-        public void Cancel()
-        {
-            if (State == GestureState.Possible || State == GestureState.Began || State == GestureState.Changed)
-                setState(GestureState.Cancelled);
-        }
-
-        bool Terminal => State == GestureState.Ended || State == GestureState.Failed || State == GestureState.Cancelled;
+        bool Terminal => State == GestureState.Ended || State == GestureState.Failed;
 
         internal void Deliver(List<TouchPoint> began, List<TouchPoint> moved, List<TouchPoint> ended)
         {
@@ -148,7 +137,6 @@ namespace TouchScript.Gestures
         void ResetState()
         {
             if (State == GestureState.Possible) return;
-            PreviousState = State;
             State = GestureState.Possible;
             reset();
         }
@@ -159,7 +147,6 @@ namespace TouchScript.Gestures
             if (Terminal && value != GestureState.Possible) return false;
             if (value == State && value != GestureState.Changed) return false;
             if (value == GestureState.Changed && State == GestureState.Possible) value = GestureState.Began;
-            PreviousState = State;
             State = value;
             switch (value)
             {
@@ -167,10 +154,7 @@ namespace TouchScript.Gestures
                 case GestureState.Began: onBegan(); break;
                 case GestureState.Changed: onChanged(); break;
                 case GestureState.Ended: onRecognized(); break;
-                case GestureState.Failed: onFailed(); break;
-                case GestureState.Cancelled: onCancelled(); break;
             }
-            StateChanged?.Invoke(this, EventArgs.Empty);
             return true;
         }
 
@@ -182,8 +166,6 @@ namespace TouchScript.Gestures
         protected virtual void onBegan() { }
         protected virtual void onChanged() { }
         protected virtual void onRecognized() { }
-        protected virtual void onFailed() { }
-        protected virtual void onCancelled() { }
     }
 
     /// <summary>One touch moved quickly and lifted.</summary>
@@ -197,9 +179,6 @@ namespace TouchScript.Gestures
         readonly List<(float time, Vector2 delta)> moves = new List<(float, Vector2)>();
 
         public event EventHandler<EventArgs> Flicked;
-
-        public Vector2 ScreenFlickVector { get; private set; }
-        public float ScreenFlickTime { get; private set; }
 
         protected override void touchesBegan(IList<TouchPoint> touches)
         {
@@ -218,22 +197,17 @@ namespace TouchScript.Gestures
         {
             base.touchesEnded(touches);
             if (NumTouches > 0) return;
-            float now = Time.unscaledTime, first = now;
+            float now = Time.unscaledTime;
             var total = Vector2.zero;
             foreach (var m in moves)
                 if (m.time > now - FlickTime - 1e-4f)
-                {
                     total = total + m.delta;
-                    first = Math.Min(first, m.time);
-                }
             float dpi = Screen.dpi > 0 ? Screen.dpi : 96;
             if (total.magnitude < MinDistance * dpi / 2.54f)
             {
                 setState(GestureState.Failed);
                 return;
             }
-            ScreenFlickVector = total;
-            ScreenFlickTime = now - first;
             setState(GestureState.Recognized);
         }
 
@@ -242,17 +216,11 @@ namespace TouchScript.Gestures
         protected override void reset() => moves.Clear();
     }
 
-    /// <summary>Two touches: moving, turning and pinching in screen space.</summary>
+    /// <summary>Two touches: pinching in screen space.</summary>
     public class ScreenTransformGesture : Gesture
     {
-        public event EventHandler<EventArgs> TransformStarted;
         public event EventHandler<EventArgs> Transformed;
-        public event EventHandler<EventArgs> TransformCompleted;
 
-        /// <summary>Screen movement of the two touches' centre since the last event.</summary>
-        public Vector3 DeltaPosition { get; private set; }
-        /// <summary>Degrees the line between the touches turned since the last event (anticlockwise).</summary>
-        public float DeltaRotation { get; private set; }
         /// <summary>New spread of the touches over the old one.</summary>
         public float DeltaScale { get; private set; } = 1;
 
@@ -264,11 +232,6 @@ namespace TouchScript.Gestures
             Vector2 oldSpan = a.PreviousPosition - b.PreviousPosition, newSpan = a.Position - b.Position;
             float oldSpread = oldSpan.magnitude, newSpread = newSpan.magnitude;
             DeltaScale = oldSpread > 0 && newSpread > 0 ? newSpread / oldSpread : 1;
-            DeltaRotation = (float)((Math.Atan2(newSpan.y, newSpan.x) - Math.Atan2(oldSpan.y, oldSpan.x)) * 180 / Math.PI);
-            if (DeltaRotation > 180) DeltaRotation -= 360;
-            if (DeltaRotation < -180) DeltaRotation += 360;
-            Vector2 centre = (a.Position + b.Position) * 0.5f, oldCentre = (a.PreviousPosition + b.PreviousPosition) * 0.5f;
-            DeltaPosition = new Vector3(centre.x - oldCentre.x, centre.y - oldCentre.y, 0);
             setState(State == GestureState.Possible ? GestureState.Began : GestureState.Changed);
         }
 
@@ -280,18 +243,13 @@ namespace TouchScript.Gestures
 
         protected override void onBegan()
         {
-            TransformStarted?.Invoke(this, EventArgs.Empty);
             Transformed?.Invoke(this, EventArgs.Empty);
         }
 
         protected override void onChanged() => Transformed?.Invoke(this, EventArgs.Empty);
 
-        protected override void onRecognized() => TransformCompleted?.Invoke(this, EventArgs.Empty);
-
         protected override void reset()
         {
-            DeltaPosition = Vector3.zero;
-            DeltaRotation = 0;
             DeltaScale = 1;
         }
     }

@@ -1,7 +1,5 @@
-// Stand-in for the iPhoneSpeaker plugin (routes audio to the loudspeaker): plain, it only notes the call.
+// Stand-in for the iPhoneSpeaker plugin (routes audio to the loudspeaker): plain, the call does nothing.
 public static class iPhoneSpeaker
 {
-    public static bool ForcedToSpeaker { get; private set; }
-
-    public static void ForceToSpeaker() => ForcedToSpeaker = true;
+    public static void ForceToSpeaker() { }
 }
