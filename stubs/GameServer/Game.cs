@@ -56,7 +56,6 @@ namespace GameServer
         }
 
         sealed record Line(int RoomId, int UserId, string Message, string Created);
-        sealed record Note(int Id, int ReceiverId, string Title, string Description, string Created);
 
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 
@@ -86,7 +85,6 @@ namespace GameServer
         readonly Dictionary<int, Room> rooms = new();
         readonly Dictionary<int, Spot> coins = new(), boxes = new();
         readonly List<Line> chat = new();
-        readonly List<Note> notes = new();
         readonly Random random = new(1);
         readonly string started = Now();
         int lastId;
@@ -114,7 +112,6 @@ namespace GameServer
                 ["getAllPlans"] = For("user_id", AllPlans),
                 ["updateUserScore"] = For("user_id", UpdateScore),
                 ["userAttack"] = For("user_id", Attack),
-                ["notifications"] = For("user_id", Notifications),
                 ["getTopScorer"] = TopScorer,
                 ["userFollowUnfollow"] = For("user_id", FollowUnfollow),
                 ["getExistingRooms"] = ExistingRooms,
@@ -345,18 +342,7 @@ namespace GameServer
             int taken = Math.Min(10, other.Satoshi);
             other.Satoshi -= taken;
             user.Satoshi += taken;
-            Notify(other, "Attacked", user.FirstName + " attacked you and took " + taken + " satoshi");
             return Ok("You took " + taken + " satoshi from " + other.FirstName);
-        }
-
-        object Notifications(Call c, User user)
-        {
-            var mine = notes.Where(n => n.ReceiverId == user.Id).Select(n => new
-            {
-                id = n.Id, receiver_id = n.ReceiverId.ToString(Inv), title = n.Title, description = n.Description,
-                is_read = "0", is_visited = "0", created = n.Created, modified = n.Created,
-            }).ToList();
-            return mine.Count == 0 ? Fail("No notifications", ("data", mine)) : Ok("Notifications", ("data", mine));
         }
 
         object AllPlans(Call c, User user) => Ok("Plans", ("base_path", c.BaseUrl + "/images/plans/"), ("data", Plans.Select(p => new
@@ -397,7 +383,6 @@ namespace GameServer
             if (user.RoomId == 0 || user.RoomId != c.Int("room_id") || other.RoomId != user.RoomId)
                 return Fail("You can follow only members of your own room");
             user.Follows.Add(other.Id);
-            Notify(other, "New follower", user.FirstName + " started following you");
             return Ok("You are now following " + other.FirstName);
         }
 
@@ -481,7 +466,6 @@ namespace GameServer
             if (user.RoomId != room.Id)
                 return Fail("This user is not a member of the room");
             RemoveMember(room, user);
-            Notify(user, "Removed from room", "You were removed from " + room.Title);
             return Ok(user.FirstName + " has been removed from " + room.Title);
         }
 
@@ -538,9 +522,6 @@ namespace GameServer
             user.DeviceToken = c["device_token"];
             user.DeviceId = c["device_id"];
         }
-
-        void Notify(User user, string title, string description) =>
-            notes.Add(new Note(++lastId, user.Id, title, description, Now()));
 
         void RemoveMember(Room room, User user)
         {

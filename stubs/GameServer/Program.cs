@@ -14,13 +14,6 @@ namespace GameServer
         static readonly byte[] Png = Convert.FromBase64String(
             "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR42mP4//8/AAX+Av4zEpUUAAAAAElFTkSuQmCC");
 
-        /// <summary>Endpoints that only read, which also answer GET with query-string fields.</summary>
-        static readonly HashSet<string> Reads = new()
-        {
-            "cmsPages", "getMyTotalCoins", "getTopScorer", "getExistingRooms", "getMyRoom", "getMyChat",
-            "getAllPlans", "getAllMyMistryBox", "notifications",
-        };
-
         /// <summary>For tests: while set, the server is down for maintenance and every API request answers 503.</summary>
         public static volatile bool Unavailable;
 
@@ -37,22 +30,18 @@ namespace GameServer
             builder.Services.AddSingleton<Game>();
             var app = builder.Build();
 
-            app.MapMethods("/admin/api/users/{name}.json", new[] { "GET", "POST" }, async (HttpContext http, string name, Game game) =>
+            app.MapPost("/admin/api/users/{name}.json", async (HttpContext http, string name, Game game) =>
             {
                 var request = http.Request;
                 if (Unavailable)
                     return Results.StatusCode(StatusCodes.Status503ServiceUnavailable);
                 if (!game.Answers(name))
                     return Results.NotFound();
-                if (HttpMethods.IsGet(request.Method) && !Reads.Contains(name))
-                    return Results.StatusCode(StatusCodes.Status405MethodNotAllowed);
 
                 // The scripts post urlencoded forms, some as raw bytes with no Content-Type, so the
                 // body is always parsed here instead of through Request.Form.
                 string body = await new StreamReader(request.Body).ReadToEndAsync();
                 var fields = new Dictionary<string, string>();
-                foreach (var pair in QueryHelpers.ParseQuery(request.QueryString.Value))
-                    fields[pair.Key] = pair.Value.ToString();
                 foreach (var pair in QueryHelpers.ParseQuery(body))
                     fields[pair.Key] = pair.Value.ToString();
 
