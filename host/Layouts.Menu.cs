@@ -20,11 +20,6 @@ namespace Host
             Engine.RegisterScene(Scenes.TOP_TEN_USERS, TopTen);
         }
 
-        static void Into(GameObject panel, params Component[] parts)
-        {
-            foreach (var part in parts) part.transform.SetParent(panel.transform, false);
-        }
-
         /// <summary>
         /// The details, the edit-name dialog and the change-password panel. The panel is the one
         /// object that ButtonShowUpdatePassword shows (PasswordObject) and its close button hides
@@ -35,8 +30,8 @@ namespace Host
             var profile = new GameObject(nameof(ProfileController)).AddComponent<ProfileController>();
             profile.PasswordObject = profile.UpdatePasswordPanel = (GameObject)Make(typeof(GameObject), nameof(profile.PasswordObject), profile.transform);
             Fill(profile);
-            Into(profile.PasswordObject, profile.InputPassword, profile.InputConfirmPassword, profile.ButtonUpdatePassword, profile.CloseButtonPassword);
-            Into(profile.UpdateNameDialog, profile.InputFirstName, profile.InputLastName, profile.ButtonUpdateName, profile.CloseButtonName);
+            Under(profile.PasswordObject, profile.InputPassword, profile.InputConfirmPassword, profile.ButtonUpdatePassword, profile.CloseButtonPassword);
+            Under(profile.UpdateNameDialog, profile.InputFirstName, profile.InputLastName, profile.ButtonUpdateName, profile.CloseButtonName);
             profile.PasswordObject.SetActive(false);
         }
 
@@ -52,8 +47,8 @@ namespace Host
                 return item.gameObject;
             });
             Fill(score);
-            Into(score.ScorePanel, score.TextScore);
-            Into(score.MysteryPanel, score.ListParent.transform);
+            Under(score.ScorePanel, score.TextScore);
+            Under(score.MysteryPanel, score.ListParent.transform);
             score.MysteryPanel.SetActive(false);
             score.tabManager.ScoreButton.image.sprite = score.tabManager.ActiveSprite;
             score.tabManager.MysteryBoxButton.image.sprite = score.tabManager.DeActiveSprite;
