@@ -102,8 +102,6 @@ namespace UnityEngine
             }
         }
 
-        public static bool Has(object target, string name) => Find(target.GetType(), name, 0) != null || Find(target.GetType(), name, 1) != null;
-
         /// <summary>Sends a message by name to every active, enabled script of the loaded scenes.</summary>
         public static void SendToAll(string method, params object[] args)
         {
