@@ -201,12 +201,7 @@ namespace UnityEngine
         public static void RunUntilIdle(int maxFrames = 100000)
         {
             Step();
-            for (int i = 0; i < maxFrames && Pending; i++)
-            {
-                var wait = DateTime.UtcNow.AddSeconds(30);
-                while (Requests.Count > 0 && Requests.All(r => !r.isDone) && DateTime.UtcNow < wait) Thread.Sleep(2);
-                Step();
-            }
+            for (int i = 0; i < maxFrames && Pending; i++) RunFrameWaitingForRequests();
         }
 
         /// <summary>Runs frames for the given span of game time (and for any answer still pending).</summary>
