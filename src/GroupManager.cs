@@ -92,6 +92,12 @@ public class GroupManager : Photon.PunBehaviour
 	private Animator animator;
 	private Sprite downSprite;
 	private Sprite upSprite;
+	private PhotonNetwork.EventCallback onEventCall;
+
+	void OnDestroy()
+	{
+		PhotonNetwork.OnEventCall -= onEventCall;
+	}
 
 	void Awake()
 	{
@@ -276,7 +282,7 @@ public class GroupManager : Photon.PunBehaviour
 
 		StartCoroutine(CheckServerStatus());
 
-		PhotonNetwork.OnEventCall += delegate (byte eventCode, object content, int senderId)
+		PhotonNetwork.OnEventCall += onEventCall = delegate (byte eventCode, object content, int senderId)
 		{
 			switch (eventCode)
 			{

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -122,6 +123,22 @@ namespace Tests
             Assert.Contains("Name: Bob\n  Score: (0)\n  (KickUserButton)", Do("click KickUserButton"));
             Assert.Contains("GroupMemberCount: 1", Do("click KickUserButton"));
             Assert.Single(JObject.Parse(Post("getMyRoom", ("user_id", Me().ToString())))["response"]["data"]["Room_users"]);
+        }
+
+        [Fact]
+        public void Groups_OnTheMapLoadedAgainTalkAndChatStillWork()
+        {
+            NewDevice();
+            LogIn();
+            Do("gps 26.7864 75.8205");
+            Open("DemoMapScene");
+            Do("wait 3", "click MyTabButton", "click GroupButtonOk", "click GroupCreateButton", "type InputName Ramblers", "click OkButton");
+            Open("DemoMapScene");
+            var screen = Do("wait 3", "click MyTabButton", "click SendAudioButton");
+            Assert.Contains("(SendAudioButton) SendingMyAudioMessageSprite", screen);
+            Assert.Contains("SpeakingPersonName: Ann", screen);
+            screen = Do("click SendAudioButton", "type InputMessage Hello two");
+            Assert.Single(Regex.Matches(screen, "Message: Hello two"));
         }
     }
 }

@@ -78,10 +78,15 @@ namespace com.game.sybero
 		bool locSet;
 		public static PokemonDemo Instance;
 		PlayerStatus _playerStatus;
+		PhotonNetwork.EventCallback onEventCall;
 
 		public PlayerStatus playerStatus {
 			get {return _playerStatus;}
 			set {_playerStatus = value;}
+		}
+
+		void OnDestroy() {
+			PhotonNetwork.OnEventCall -= onEventCall;
 		}
 
 		/// <summary>
@@ -294,7 +299,7 @@ namespace com.game.sybero
 				}
 			};
 
-			PhotonNetwork.OnEventCall += delegate(byte eventCode, object content, int senderId) {
+			PhotonNetwork.OnEventCall += onEventCall = delegate(byte eventCode, object content, int senderId) {
 
 				if(eventCode == USER_TALKING_EVENT)
 				{
