@@ -29,7 +29,7 @@ public class IAPPurchaser : MonoBehaviour, IStoreListener
     private static string kProductNameGooglePlaySubscription =  "com.sybero" ;
 
     private List<IAPPlan> plans;
-    private IAPCallbacks iapCallbacks;
+    private static IAPCallbacks iapCallbacks;
 
     public interface IAPCallbacks    {
      
@@ -56,7 +56,7 @@ public class IAPPurchaser : MonoBehaviour, IStoreListener
 
 
     public void SetIAPCallbacks(IAPCallbacks iapCallbacks) {
-        this.iapCallbacks = iapCallbacks;
+        IAPPurchaser.iapCallbacks = iapCallbacks;
     }
 
     public void InitializePurchasing(List<IAPPlan> plans)

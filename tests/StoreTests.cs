@@ -26,10 +26,11 @@ namespace Tests
         }
 
         [Fact]
-        public void BuyCoins_AnApprovedPurchaseSendsThePlansPointsAndShowsTheServersMessage()
+        public void BuyCoins_OnASecondVisitAnApprovedPurchaseSendsThePlansPointsAndShowsTheServersMessage()
         {
             NewDevice();
             LogIn();
+            Open("BuyCoins");
             Open("BuyCoins");
             StandardPurchasingModule.ApproveNextPurchase("satoshi_100");
             Assert.Contains("TextMessage: 100 satoshi added, your score is now 100", Do("click BuyButton"));
