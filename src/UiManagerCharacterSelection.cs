@@ -76,10 +76,6 @@ public class UiManagerCharacterSelection : MonoBehaviour
 		this.SceneProgress.Hide(false);
         instance = this;
     }
-    void Start()
-    {
-        SetObjectDataInUI();
-    }
     IEnumerator DisconnectFromPhoton()
     {
         yield return new WaitForSeconds(3f);

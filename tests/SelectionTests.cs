@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 using static Tests.Play;
@@ -57,7 +58,7 @@ namespace Tests
         [Fact]
         public void Wheel_StepsThroughTheSevenCategoriesAndWraps()
         {
-            OpenSelection();
+            Assert.Single(Regex.Matches(OpenSelection(), "hair0"));
             Assert.Equal("hair0", FirstItem());
             foreach (var kind in new[] { "upper", "lower", "glasses", "shoes", "eyes", "face", "hair" })
             {
