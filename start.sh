@@ -1,13 +1,13 @@
 #!/usr/bin/env bash
 # Starts the game's server stand-in on this machine and the game beside it, pointing the game's
 # server address at the stand-in through the http_proxy setting. Type commands; 'quit' ends both.
-# Saved settings and the log stay in the folder it is started from.
+# Saved settings, the server's state and the log stay in the folder it is started from.
 set -e
 here="$(cd "$(dirname "$0")" && pwd)"
 port=${GAME_SERVER_PORT:-5080}
 dotnet build "$here/stubs/GameServer/GameServer.csproj" -v q -nologo >/dev/null
 dotnet build "$here/host/Host.csproj" -v q -nologo >/dev/null
-dotnet "$here/stubs/GameServer/bin/Debug/net10.0/GameServer.dll" --urls "http://127.0.0.1:$port" >/dev/null &
+dotnet "$here/stubs/GameServer/bin/Debug/net10.0/GameServer.dll" --urls "http://127.0.0.1:$port" --state "$PWD/game-server.json" >/dev/null &
 server=$!
 trap 'kill $server 2>/dev/null' EXIT
 until (exec 3<>"/dev/tcp/127.0.0.1/$port") 2>/dev/null; do sleep 0.2; done

@@ -1,3 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using Microsoft.Extensions.DependencyInjection;
 using UnityEngine;
 using Xunit;
 using static Tests.Play;
@@ -81,6 +86,17 @@ namespace Tests
             var screen = Do("click SubmitForgotButton");
             Assert.Contains("TextMessage: This email is not registered", screen);
             Assert.DoesNotContain("(SubmitForgotButton)", screen);
+        }
+
+        [Fact]
+        public void Server_BuiltAgainOnItsStateFileLogsInAPlayerRegisteredBefore()
+        {
+            var file = Path.Combine(Path.GetTempPath(), "game-server-" + Guid.NewGuid() + ".json");
+            GameServer.Game Server() => GameServer.Server.Build(new[] { "--state", file }).Services.GetRequiredService<GameServer.Game>();
+            Server().Answer("signup", new GameServer.Call(new Dictionary<string, string> { ["email"] = "ann@example.com", ["password"] = "pw",
+                ["confirm_password"] = "pw", ["first_name"] = "Ann", ["last_name"] = "Lee" }, "", ""));
+            var basic = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("ann@example.com:pw"));
+            Assert.Contains("Login successfully", Server().Answer("login", new GameServer.Call(new Dictionary<string, string>(), basic, "")));
         }
     }
 }

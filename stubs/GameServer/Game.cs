@@ -1,9 +1,11 @@
-// Stand-in for the game's server: the state it holds in memory and the answer to each endpoint of
-// src/RestURL.cs, computed from the posted fields, in the JSON shapes of the response models in src/.
+// Stand-in for the game's server: the state it holds (in memory, and in a state file when one is set)
+// and the answer to each endpoint of src/RestURL.cs, computed from the posted fields, in the JSON
+// shapes of the response models in src/.
 using System.Globalization;
 using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
+using System.Text.Json.Serialization;
 
 namespace GameServer
 {
@@ -57,11 +59,17 @@ namespace GameServer
 
         sealed record Line(int RoomId, int UserId, string Message, string Created);
 
+        /// <summary>What the state file holds.</summary>
+        sealed record State(Dictionary<int, User> Users, Dictionary<int, Room> Rooms, Dictionary<int, Spot> Coins, Dictionary<int, Spot> Boxes, List<Line> Chat, int LastId);
+
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 
         /// <summary>Keeps the property names as written (the scripts' models use snake_case and "Room_users")
         /// and leaves text such as "+" and quotes in chat messages unescaped beyond what JSON needs.</summary>
         static readonly JsonSerializerOptions Json = new() { PropertyNamingPolicy = null, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
+        /// <summary>The state file's form: the classes' fields as they are, filling their read-only lists.</summary>
+        static readonly JsonSerializerOptions FileJson = new() { IncludeFields = true, PreferredObjectCreationHandling = JsonObjectCreationHandling.Populate };
 
         /// <summary>The CMS pages the scripts ask for: 1 terms of use (TermsOfUseController), 7 about us (AboususController).</summary>
         static readonly Dictionary<int, (string Title, string Text)> Pages = new()
@@ -87,10 +95,19 @@ namespace GameServer
         readonly List<Line> chat = new();
         readonly Random random = new(1);
         readonly string started = Now();
+        readonly string stateFile;
+        string saved;
         int lastId;
 
-        public Game()
+        /// <summary>A server that keeps its state in <paramref name="stateFile"/> (read now, written after each change), or in memory only when it is null.</summary>
+        public Game(string stateFile = null)
         {
+            this.stateFile = stateFile;
+            if (File.Exists(stateFile))
+            {
+                var state = JsonSerializer.Deserialize<State>(saved = File.ReadAllText(stateFile), FileJson);
+                (users, rooms, coins, boxes, chat, lastId) = (state.Users, state.Rooms, state.Coins, state.Boxes, state.Chat, state.LastId);
+            }
             handlers = new()
             {
                 ["signup"] = SignUp,
@@ -131,11 +148,18 @@ namespace GameServer
 
         public bool Answers(string name) => handlers.ContainsKey(name);
 
-        /// <summary>The JSON answer of the endpoint <paramref name="name"/>, made (and written out) one request at a time.</summary>
+        /// <summary>The JSON answer of the endpoint <paramref name="name"/>, made (and written out) one request at a time;
+        /// a change to the state is then written to the state file.</summary>
         public string Answer(string name, Call call)
         {
             lock (handlers)
-                return JsonSerializer.Serialize(handlers[name](call), Json);
+            {
+                string answer = JsonSerializer.Serialize(handlers[name](call), Json);
+                string state = stateFile == null ? null : JsonSerializer.Serialize(new State(users, rooms, coins, boxes, chat, lastId), FileJson);
+                if (state != saved)
+                    File.WriteAllText(stateFile, saved = state);
+                return answer;
+            }
         }
 
         // ---- users ----

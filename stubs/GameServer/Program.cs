@@ -1,5 +1,6 @@
-// Stand-in for the game's server: an in-memory ASP.NET Core program that computes every answer
-// from what it is sent and what it holds (see Game.cs). Nothing is stored on disk.
+// Stand-in for the game's server: an ASP.NET Core program that computes every answer from what it
+// is sent and what it holds (see Game.cs). It holds its state in memory, and with the setting
+// --state FILE also keeps it in that file, read when it starts and written after each change.
 using System.Text;
 using Microsoft.AspNetCore.WebUtilities;
 
@@ -18,8 +19,9 @@ namespace GameServer
         public static volatile bool Unavailable;
 
         /// <summary>
-        /// Builds the app; without a --urls setting it listens on http://127.0.0.1:5080. The game's
-        /// state is the <see cref="Game"/> singleton in app.Services.
+        /// Builds the app; without a --urls setting it listens on http://127.0.0.1:5080, and without
+        /// --state FILE its state is in memory only. The game's state is the <see cref="Game"/>
+        /// singleton in app.Services.
         /// </summary>
         public static WebApplication Build(string[] args)
         {
@@ -27,7 +29,7 @@ namespace GameServer
             if (string.IsNullOrEmpty(builder.Configuration["urls"]))
                 builder.WebHost.UseUrls("http://127.0.0.1:5080");
             builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
-            builder.Services.AddSingleton<Game>();
+            builder.Services.AddSingleton(new Game(builder.Configuration["state"]));
             var app = builder.Build();
 
             app.MapPost("/admin/api/users/{name}.json", async (HttpContext http, string name, Game game) =>
