@@ -2,9 +2,9 @@ using UnityEngine;
 
 public class RestURL
 {
-	public static readonly string BASE_URL = "http://game-server.example/admin/api/";
+	public static readonly string BASE_URL = "https://game-server.example/admin/api/";
 
-	public static readonly string BASE_URL_REDEEM = "http://game-server.example/?email=";
+	public static readonly string BASE_URL_REDEEM = "https://game-server.example/?email=";
 
 	public static readonly string LOGIN_URL = BASE_URL + "users/login.json";
 	public static readonly string REGISTER_URL = BASE_URL + "users/signup.json";

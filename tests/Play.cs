@@ -1,5 +1,5 @@
-// Runs the game as the host does, against the server stand-in started in-process on a free port
-// and reached through the http_proxy setting.
+// Runs the game as the host does, against the server stand-in started in-process on free ports
+// and reached through the https_proxy setting, its certificate trusted through SSL_CERT_FILE.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,10 +17,11 @@ namespace Tests
     {
         static readonly Lazy<string> Server = new Lazy<string>(() =>
         {
-            var app = GameServer.Server.Build(new[] { "--urls", "http://127.0.0.1:0" });
+            var certificate = Environment.GetEnvironmentVariable("SSL_CERT_FILE"); // set in Tests.runsettings
+            var app = GameServer.Server.Build(new[] { "--urls", "http://127.0.0.1:0;https://127.0.0.1:0", "--cert", certificate });
             app.StartAsync().GetAwaiter().GetResult();
-            var url = app.Urls.First();
-            Environment.SetEnvironmentVariable("http_proxy", url);
+            var url = app.Urls.First(u => u.StartsWith("http:"));
+            Environment.SetEnvironmentVariable("https_proxy", url);
             return url;
         });
 

@@ -1,5 +1,5 @@
 // Stand-in for the engine's WWW and WWWForm: a real HTTP request through HttpClient (GET, form
-// POST, raw POST with headers). HttpClient's standard http_proxy setting is how a run points the
+// POST, raw POST with headers). HttpClient's standard https_proxy setting is how a run points the
 // game's server address at the server stand-in on this machine.
 using System;
 using System.Collections.Generic;
