@@ -65,7 +65,9 @@ public class FBController
 			FB.API("/me?fields=id,first_name,last_name,email", HttpMethod.GET, this.FBAPICallback);
 		} else {
 			Debug.Log("User cancelled login");
-			FBFailureDelegate ();
+			if (FBFailureDelegate != null) {
+				FBFailureDelegate ();
+			}
 		}
 	}
 

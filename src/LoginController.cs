@@ -124,7 +124,6 @@ public class LoginController : MonoBehaviour
 
                 }, (message) =>
                 {
-                    InputForgotPassword.text = message;
                     ProgressDialog.Hide();
                     AlertDialog.Show(message, false);
                 });
@@ -175,7 +174,7 @@ public class LoginController : MonoBehaviour
         var headers = form.headers;
         string authorization = Email + ":" + Password;
         var authorization_base64 = System.Convert.ToBase64String(
-            System.Text.Encoding.ASCII.GetBytes(authorization));
+            System.Text.Encoding.UTF8.GetBytes(authorization));
         headers["Authorization"] = "Basic " + authorization_base64;
 
         ProgressDialog.Show();
@@ -243,6 +242,8 @@ public class LoginController : MonoBehaviour
         else
         {
             Debug.Log("WWW Error: " + www.error);
+            AlertDialog.Show(www.error, false);
         }
+        www.Dispose();
     }
 }

@@ -225,11 +225,11 @@ public class ProfileController : MonoBehaviour {
             RestClient.UpdateUserProfile(userId, fName, lName, response => {
                 ProgressDialog.Hide();
                 UpdateNameDialog.SetActive(false);
-                AlertDialog.Show("Profile updated successfully.", false);
 
                 LoginResponse.LoginModel loginModelSaved = Config.GetLoginData();
                 LoginResponse.LoginModel updateNameResponse = JsonUtility.FromJson<LoginResponse.LoginModel>(response);
                 if(updateNameResponse.response.status == 1) {
+                    AlertDialog.Show("Profile updated successfully.", false);
                     string firstName = updateNameResponse.response.data.first_name;
                     string lastName = updateNameResponse.response.data.last_name;
 
@@ -245,6 +245,9 @@ public class ProfileController : MonoBehaviour {
                         name = name + " " + lastName;
                     }
                     TextName.text = name;
+                }
+                else {
+                    AlertDialog.Show("An Error occurred during update profile, please try again later", false);
                 }
             }, a => {
                 ProgressDialog.Hide();

@@ -160,6 +160,7 @@ public class RegisterController : MonoBehaviour {
 
         Form.AddField("first_name", FirstName);
         Form.AddField("last_name", LastName);
+        Form.AddField("phone_number", PhoneNumber);
  
         ProgressDialog.Show();
         WWW Www = new WWW(RestURL.REGISTER_URL, Form);
@@ -188,8 +189,9 @@ public class RegisterController : MonoBehaviour {
         }
         else {
             Debug.Log("WWW Error: " + www.error);
+            AlertDialog.Show(www.error, false);
         }
-        
+        www.Dispose();
     }
 
     void LoginSocial(string FacebookUserID, string FirstName, string LastName, string Password) {

@@ -72,5 +72,6 @@ public class Utils
         WWW www = new WWW(url);
         yield return www;
         image.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+        www.Dispose();
     }
 }

@@ -98,6 +98,15 @@ namespace Tests
             Assert.Contains("TextName: Bea Ray", screen);
             Assert.DoesNotContain("[InputFirstName", screen);
             Assert.Equal("Ray", Config.GetLoginData().response.data.last_name);
+
+            // The server refuses the change (it no longer knows the saved player): no success is shown.
+            var login = Config.GetLoginData();
+            login.response.data.id = 999999;
+            Config.SaveLoginData(login);
+            Do("click ButtonOk", "click ButtonShowUpdatePasswordDialog", "type InputFirstName Cy");
+            screen = Do("click ButtonUpdateName");
+            Assert.Contains("TextMessage: An Error occurred during update profile, please try again later", screen);
+            Assert.Contains("TextName: Bea Ray", screen);
         }
 
         [Fact]

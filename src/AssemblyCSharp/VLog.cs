@@ -17,14 +17,15 @@ namespace AssemblyCSharp
 			string str = string.Empty;
 			foreach (object obj in LogMessage) {
 				string text = string.Empty;
-				text = ((!(obj is string)) ? obj.ToString () : ((string)obj));
+				text = ((!(obj is string)) ? obj?.ToString () : ((string)obj));
 				// Each argument is followed by "=>", so d("a", 1) logs "a=>1=>".
 				str += obj;
 				str += "=>";
 			}
 
-			AndroidJavaClass logCatClass = new AndroidJavaClass("android.util.Log");
-			logCatClass.CallStatic<int>("d", new object[]{"SybeRo", str});
+			using (AndroidJavaClass logCatClass = new AndroidJavaClass("android.util.Log")) {
+				logCatClass.CallStatic<int>("d", new object[]{"SybeRo", str});
+			}
 		}
 	}
 }

@@ -37,7 +37,7 @@ namespace GameServer
         sealed class User
         {
             public int Id, Point, Satoshi, RoomId, RedeemCode;
-            public string Email = "", Password, SocialId, FirstName = "", LastName = "", UserType = "self", DeviceType = "", DeviceToken = "", DeviceId = "";
+            public string Email = "", Phone = "", Password, SocialId, FirstName = "", LastName = "", UserType = "self", DeviceType = "", DeviceToken = "", DeviceId = "";
             public readonly HashSet<int> Follows = new();
         }
 
@@ -177,7 +177,7 @@ namespace GameServer
             // RegisterController shows "error" on failure; LoginController shows "message".
             if (problem != null)
                 return Fail(problem, ("error", problem));
-            var user = Add(new User { Email = email, Password = password, FirstName = c["first_name"].Trim(), LastName = c["last_name"].Trim() });
+            var user = Add(new User { Email = email, Password = password, Phone = c["phone_number"].Trim(), FirstName = c["first_name"].Trim(), LastName = c["last_name"].Trim() });
             Device(user, c);
             return Ok("Registered successfully", ("data", UserData(user)));
         }
@@ -563,7 +563,7 @@ namespace GameServer
         /// <summary>The LoginResponse.Data shape (no password: the scripts put their own in).</summary>
         static object UserData(User u) => new
         {
-            id = u.Id, username = u.Email, email = u.Email, phone_number = "", first_name = u.FirstName, last_name = u.LastName,
+            id = u.Id, username = u.Email, email = u.Email, phone_number = u.Phone, first_name = u.FirstName, last_name = u.LastName,
             image = "", login_type = u.UserType, user_type = u.UserType, point = u.Point, satoshi = u.Satoshi,
         };
 
