@@ -112,9 +112,9 @@ public class ARSceneController : MonoBehaviour
 				flickCoin.GetComponent<Rigidbody>().isKinematic = false;
 				Invoke("resetFlickCoin",1.0f);
 			}
-			flickCoin.transform.Rotate(new Vector3(flickCoin.transform.rotation.eulerAngles.x,
+			flickCoin.transform.eulerAngles = new Vector3(flickCoin.transform.rotation.eulerAngles.x,
 													flickCoin.transform.rotation.eulerAngles.y,
-													flickCoin.transform.rotation.eulerAngles.z + 1));
+													flickCoin.transform.rotation.eulerAngles.z + 1);
 		}
 	}
 	/// <summary>
@@ -195,6 +195,7 @@ public class ARSceneController : MonoBehaviour
         targetCoin.GetComponent<BoxCollider>().enabled = false;
         flickCoin.GetComponent<Rigidbody>().isKinematic = true;
 		flickGesture = flickCoin.GetComponent<FlickGesture>();
+        flickGesture.Flicked -= flickedHandler;
         flickGesture.Flicked += flickedHandler;
 		
  

@@ -120,8 +120,8 @@ public class BoxARSceneController : MonoBehaviour
 
                 Invoke("resetFlickCoin", 1.0f);
             }
-            flickCoin.transform.Rotate(new Vector3(flickCoin.transform.rotation.eulerAngles.x,
-             flickCoin.transform.rotation.eulerAngles.y, flickCoin.transform.rotation.eulerAngles.z + 1));
+            flickCoin.transform.eulerAngles = new Vector3(flickCoin.transform.rotation.eulerAngles.x,
+             flickCoin.transform.rotation.eulerAngles.y, flickCoin.transform.rotation.eulerAngles.z + 1);
         }
     }
     private void OnEnable()
@@ -190,6 +190,7 @@ public class BoxARSceneController : MonoBehaviour
         flickGesture = flickCoin.GetComponent<FlickGesture>();
         // Called on every reset, so the handler is added again each time and may run more than
         // once per flick.
+        flickGesture.Flicked -= flickedHandler;
         flickGesture.Flicked += flickedHandler;
     }
 

@@ -23,6 +23,7 @@ public class ClickController : MonoBehaviour {
 	public bool isTesting=false;
 	public SceneProgress SceneProgress;
 	public static ClickController Instance;
+	PlayerLocationService.LocationUpdated locationListener;
     public void Awake ()
 	{
 		Instance = this;	
@@ -39,7 +40,7 @@ public class ClickController : MonoBehaviour {
 	public void init(){
 		// Each call to init adds another handler; calling it twice would double the server
 		// requests per location update.
-		PlayerLocationService.listener += (float latitude, float longitude) => 
+		PlayerLocationService.listener += locationListener = (float latitude, float longitude) => 
 		{
 			// Only the coin request clears WebServiceRunning or sets CoinsRetrived, so boxes are
 			// fetched alongside coins and never again once coins succeed.
@@ -51,12 +52,16 @@ public class ClickController : MonoBehaviour {
 		};
 	}
 	
+	void OnDestroy ()
+	{
+		PlayerLocationService.listener -= locationListener;
+	}
+	
 	// Update is called once per frame
 	void Update ()
 	{
-		// fingerID is set to 0 in Awake, so the UI check uses the first touch even for mouse
-		// input.
-		if (UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject (fingerID))
+		// fingerID is set to 0 in Awake, the first touch; the mouse is checked as well.
+		if (UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject (fingerID) || UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject ())
 			return;
 		if (Input.GetMouseButtonDown (0)) {//left button down
 			RaycastHit hit;
@@ -139,8 +144,8 @@ public class ClickController : MonoBehaviour {
 		string latitude;
 		string longitude;
 
-		latitude=""+PokemonDemo.Instance.player_loc.loc.lat_d;
-		longitude=""+PokemonDemo.Instance.player_loc.loc.lon_d;
+		latitude=PokemonDemo.Instance.player_loc.loc.lat_d.ToString(System.Globalization.CultureInfo.InvariantCulture);
+		longitude=PokemonDemo.Instance.player_loc.loc.lon_d.ToString(System.Globalization.CultureInfo.InvariantCulture);
 		Debug.Log ("latitude: " + latitude + "longitude: " + longitude);
 		Debug.Log ("GenerateCoinNew");
 		RestClient.GenerateCoinNew (userID, latitude, longitude,
@@ -155,9 +160,8 @@ public class ClickController : MonoBehaviour {
 					CoinsResponseNamespace.Data[] coins = coinsResponse.response.data;
 					Debug.Log("dataSize: "+ coins.Length);
 					for (int i = 0; i < coins.Length; i++) {
-						// float.Parse uses the current culture; coordinates with a '.' separator
-						// can fail to parse on locales using ','.
-						GeoPoint coinGeoPoint = new GeoPoint((float)float.Parse(coins[i].latitude), (float)float.Parse(coins[i].longitude));
+						// The server's coordinates use a '.' separator, whatever the device's locale.
+						GeoPoint coinGeoPoint = new GeoPoint((float)float.Parse(coins[i].latitude, System.Globalization.CultureInfo.InvariantCulture), (float)float.Parse(coins[i].longitude, System.Globalization.CultureInfo.InvariantCulture));
 						GameObject bitcoin = Instantiate (Resources.Load ("NewBitcoin")) as GameObject;
 						ObjectPosition bitcoinPosition = bitcoin.GetComponent<ObjectPosition> ();
 						BitcoinController bitcoinController = bitcoin.GetComponent<BitcoinController>();
@@ -185,8 +189,8 @@ public class ClickController : MonoBehaviour {
 		string latitude;
 		string longitude;
 
-		latitude=""+PokemonDemo.Instance.player_loc.loc.lat_d;
-		longitude=""+PokemonDemo.Instance.player_loc.loc.lon_d;
+		latitude=PokemonDemo.Instance.player_loc.loc.lat_d.ToString(System.Globalization.CultureInfo.InvariantCulture);
+		longitude=PokemonDemo.Instance.player_loc.loc.lon_d.ToString(System.Globalization.CultureInfo.InvariantCulture);
 		Debug.Log ("latitude: " + latitude + "longitude: " + longitude);
 		Debug.Log ("GenerateCoinNew");
 		RestClient.getAllMysteryBoxes (userID, latitude, longitude,
@@ -202,7 +206,7 @@ public class ClickController : MonoBehaviour {
 					System.Collections.Generic.List<com.sybero.mysterybox.allboxes.MysteryBoxData> box = boxResponse.response.data;
 					Debug.Log("dataSize: "+ box.Count);
 					for (int i = 0; i < box.Count; i++) {
-						GeoPoint boxGeoPoint = new GeoPoint((float)float.Parse(box[i].latitude), (float)float.Parse(box[i].longitude));
+						GeoPoint boxGeoPoint = new GeoPoint((float)float.Parse(box[i].latitude, System.Globalization.CultureInfo.InvariantCulture), (float)float.Parse(box[i].longitude, System.Globalization.CultureInfo.InvariantCulture));
 						// In testing mode the last box is placed on the player's own position so
 						// it is within tap range.
 						if(isTesting&&i==box.Count-1)

@@ -149,7 +149,7 @@ public class UserARSceneController : MonoBehaviour {
                 flickCoin.GetComponent<Rigidbody>().isKinematic = false;
                 Invoke("resetFlickCoin", 1);
             }
-            flickCoin. transform.Rotate(new Vector3(flickCoin.transform.rotation.eulerAngles.x, flickCoin.transform.rotation.eulerAngles.y, flickCoin.transform.rotation.eulerAngles.z + 1));
+            flickCoin. transform.eulerAngles = new Vector3(flickCoin.transform.rotation.eulerAngles.x, flickCoin.transform.rotation.eulerAngles.y, flickCoin.transform.rotation.eulerAngles.z + 1);
         }
     }
 
@@ -205,6 +205,7 @@ public class UserARSceneController : MonoBehaviour {
         targetCoin.GetComponent<BoxCollider>().enabled = false;
         flickCoin.GetComponent<Rigidbody>().isKinematic = true;
         flickGesture = flickCoin.GetComponent<FlickGesture>();
+        flickGesture.Flicked -= flickedHandler;
         flickGesture.Flicked += flickedHandler;
     }
 

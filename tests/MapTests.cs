@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using com.game.sybero;
 using ExitGames.Client.Photon;
@@ -48,6 +49,25 @@ namespace Tests
             Assert.Contains("Label: Hide Players", screen);
             Assert.Contains("PlayerName: All", screen);
             Assert.DoesNotContain("PlayerName: All", Do("click ShowPlayers"));
+        }
+
+        [Fact]
+        public void Map_OnADeviceWithADecimalCommaCoinsAndBoxesAreStillPlacedAroundThePlayer()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                OnMap();
+                var player = GameObject.Find("Player");
+                var placed = GameObject.FindGameObjectsWithTag("Coin").Concat(GameObject.FindGameObjectsWithTag("Box")).ToArray();
+                Assert.Equal(8, placed.Length);
+                Assert.All(placed, spot => Assert.True(Metres(player, spot) < 1000));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

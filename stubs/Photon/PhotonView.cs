@@ -12,7 +12,7 @@ using UnityEngine;
 public class PhotonView : UnityEngine.MonoBehaviour
 {
     /// <summary>Actor number of the owner; 0 for an object of a scene (owned by the master client).</summary>
-    internal int ownerId;
+    public int ownerId;
 
     public bool isMine => ownerId == PhotonNetwork.player.ID || (ownerId == 0 && PhotonNetwork.isMasterClient);
 

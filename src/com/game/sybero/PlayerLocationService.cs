@@ -78,18 +78,17 @@ namespace com.game.sybero
 
             Input.location.Start();
 
-			// Polls once per second for at most maxWait seconds; maxWait is decremented in place,
-			// so a later call starts with what is left.
+			// Polls once per second for at most maxWait seconds, each call with the whole wait.
+			int wait = maxWait;
 			while( Input.location.status == LocationServiceStatus.Initializing
-				&& maxWait > 0 )
+				&& wait > 0 )
 			{
 				yield return new WaitForSeconds(1);
-				maxWait--;
+				wait--;
 			}
 
-			// A status that leaves Initializing on the final second still reads as a timeout here,
-			// because maxWait is already 0.
-			if( maxWait < 1 )
+			// Only a service still initializing after the wait has timed out.
+			if( Input.location.status == LocationServiceStatus.Initializing )
 			{
 				print( "Locations services timed out" );
 				yield break;
@@ -194,7 +193,7 @@ namespace com.game.sybero
 							counter = 1;
 						}
 						DummyPos dummyPosition = DummyPositions [i];
-						loc.setLatLon_deg (TEST_LAT, TEST_LANG);
+						loc.setLatLon_deg (dummyPosition.lat, dummyPosition.lng);
 						i = i + counter;
 					}
 				}

@@ -79,6 +79,8 @@ namespace com.game.sybero
 		public static PokemonDemo Instance;
 		PlayerStatus _playerStatus;
 		PhotonNetwork.EventCallback onEventCall;
+		PlayerLocationService.LocationUpdated locationListener;
+		Action<ExitGames.Client.Photon.LoadBalancing.ClientState> onVoiceStateChange;
 
 		public PlayerStatus playerStatus {
 			get {return _playerStatus;}
@@ -87,6 +89,8 @@ namespace com.game.sybero
 
 		void OnDestroy() {
 			PhotonNetwork.OnEventCall -= onEventCall;
+			PlayerLocationService.listener -= locationListener;
+			PhotonVoiceNetwork.Client.OnStateChangeAction -= onVoiceStateChange;
 		}
 
 		/// <summary>
@@ -288,7 +292,7 @@ namespace com.game.sybero
 
 			// Photon connects only on the first location fix, so the player's position is known
 			// before the character spawns. Later fixes only update the stored coordinates.
-			PlayerLocationService.listener += (latitude,longitude) =>
+			PlayerLocationService.listener += locationListener = (latitude,longitude) =>
 			{
 				this.latitude = latitude;
 				this.longitude = longitude;
@@ -382,7 +386,8 @@ namespace com.game.sybero
 			SpawnedPlayer = Character;
 			// After voice joins a room, subscribes to two audio groups: this player's ID, for
 			// private talk, and the global group.
-			PhotonVoiceNetwork.Client.OnStateChangeAction += delegate(ExitGames.Client.Photon.LoadBalancing.ClientState obj) {
+			PhotonVoiceNetwork.Client.OnStateChangeAction -= onVoiceStateChange;
+			PhotonVoiceNetwork.Client.OnStateChangeAction += onVoiceStateChange = delegate(ExitGames.Client.Photon.LoadBalancing.ClientState obj) {
 				if (obj == ExitGames.Client.Photon.LoadBalancing.ClientState.Joined) {
 					PhotonVoiceNetwork.Client.ChangeAudioGroups (null, new byte[] {
 						(byte)PhotonNetwork.player.ID,

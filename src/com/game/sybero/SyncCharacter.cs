@@ -19,7 +19,7 @@ namespace com.game.sybero
 		void Start()
 		{
 			PhotonView view = GetComponent<PhotonView> ();
-			PhotonID = PhotonNetwork.player.ID;
+			PhotonID = view.ownerId;
 			isMine = view.isMine;
 			if (isMine) {
 				prePos = this.transform.parent.position;
@@ -35,7 +35,7 @@ namespace com.game.sybero
 				Vector3 curPos = this.transform.parent.position;
 				// Only the horizontal direction of movement sets the facing. A Slerp factor of 1
 				// makes the turn immediate.
-				this.transform.LookAt (curPos);
+				this.transform.LookAt (new Vector3 (curPos.x, this.transform.position.y, curPos.z));
 				if (prePos != curPos) {
 					VLog.d("Move Condition");
 					//Look at where our object movers
