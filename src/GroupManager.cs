@@ -572,11 +572,10 @@ public class GroupManager : Photon.PunBehaviour
 			ProgressDialog.Hide(true);
 			GroupListResponse.GroupListModel groupListModel = JsonReader.Deserialize<GroupListResponse.GroupListModel>(response);
 
-			groupItemsList.Clear();
-			groupItemsList.AddRange(groupListModel.response.data);
-
 			if (groupListModel.response.status == (int)RESPONSE.SUCESS)
 			{
+				groupItemsList.Clear();
+				groupItemsList.AddRange(groupListModel.response.data);
 				SetRoomListUi(groupItemsList, null);
 			}
 		}, (string message) =>
@@ -721,6 +720,7 @@ public class GroupManager : Photon.PunBehaviour
 			}
 		}, (string message) =>
 		{
+			alertDialog.Show(message, true);
 		});
 	}
 
@@ -793,6 +793,7 @@ public class GroupManager : Photon.PunBehaviour
 			alertDialog.Show(www.error, true);
 			Debug.Log("WWW Error: " + www.error);
 		}
+		www.Dispose();
 	}
 
 	public void LeaveGroup()
@@ -891,7 +892,7 @@ public class GroupManager : Photon.PunBehaviour
 	/// <param name="buttonMode"></param>
 	private void SendAudio(ChatAudioButtonMode buttonMode)
 	{
-		if (!PhotonNetwork.connectedAndReady)
+		if (!PhotonNetwork.connectedAndReady || PhotonNetwork.room == null)
 		{
 			alertDialog.Show("Server not connected yet", true);
 			return;
@@ -1032,6 +1033,7 @@ public class GroupManager : Photon.PunBehaviour
 			if (otherPlayer.ID == speakerId)
 			{
 				SendAudioButton.GetComponent<ChatAudioButton>().SetButtonMode(ChatAudioButtonMode.SEND_MY_AUDIO_MESSAGE);
+				SpeakingPerson.SetActive(false);
 
 				if (PhotonNetwork.isMasterClient)
 				{

@@ -27,12 +27,12 @@ public class GroupUserItem : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-		// Both buttons read myRoomUser, which only the MyRoomResponse overloads set; after the
-		// GroupListResponse overload it stays unset.
+		// The kick button reads myRoomUser, which only the MyRoomResponse overloads set; the follow
+		// button reads roomUser after the GroupListResponse overload.
 		FollowButton.onClick.AddListener (delegate {
 			if(followButtonClick!=null)
 			{
-				followButtonClick.Invoke(myRoomUser.user_id.ToString());
+				followButtonClick.Invoke(myRoomUser != null ? myRoomUser.user_id.ToString() : roomUser.user.id.ToString());
 			}
 		});
 		KickUserButton.onClick.AddListener (delegate {
