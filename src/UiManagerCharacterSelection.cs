@@ -84,12 +84,13 @@ public class UiManagerCharacterSelection : MonoBehaviour
 
     /// <summary>
     /// Clears the buttons, turns the wheel 51.433 degrees (one seventh of a turn) over 0.4 s, and
-    /// rebuilds when the turn ends. The index advances now, before the delayed rebuild reads it.
+    /// rebuilds when the last turn ends. The index advances now, before the delayed rebuild reads it.
     /// </summary>
     public void Action_btnWheel()
     {
         RemoveOldData();
         imgWheel.transform.DORotate(new Vector3(imgWheel.transform.eulerAngles.x, imgWheel.transform.eulerAngles.y, imgWheel.transform.eulerAngles.z + 51.433f), 0.4f, RotateMode.Fast);
+        CancelInvoke("SetObjectDataInUI");
         Invoke("SetObjectDataInUI", 0.4f);
         selectionObjectNo++;
     }
@@ -212,7 +213,7 @@ public class UiManagerCharacterSelection : MonoBehaviour
         Character[1].DORotate(new Vector3(Character[1].eulerAngles.x, 180, Character[1].eulerAngles.z), 0.1f, RotateMode.Fast);
         Character[2].DORotate(new Vector3(Character[2].eulerAngles.x, 180, Character[2].eulerAngles.z), 0.1f, RotateMode.Fast);
         Character[3].DORotate(new Vector3(Character[3].eulerAngles.x, 180, Character[3].eulerAngles.z), 0.1f, RotateMode.Fast);
-        Character[4].DORotate(new Vector3(Character[3].eulerAngles.x, 180, Character[3].eulerAngles.z), 0.1f, RotateMode.Fast);
+        Character[4].DORotate(new Vector3(Character[4].eulerAngles.x, 180, Character[4].eulerAngles.z), 0.1f, RotateMode.Fast);
         btnNext.interactable = true;
         btnPRV.interactable = true;
     }
@@ -236,7 +237,7 @@ public class UiManagerCharacterSelection : MonoBehaviour
         Character[1].DORotate(new Vector3(Character[1].eulerAngles.x, Character[1].eulerAngles.y - 90, Character[1].eulerAngles.z), 0.1f, RotateMode.Fast);
         Character[2].DORotate(new Vector3(Character[2].eulerAngles.x, Character[2].eulerAngles.y - 90, Character[2].eulerAngles.z), 0.1f, RotateMode.Fast);
         Character[3].DORotate(new Vector3(Character[3].eulerAngles.x, Character[3].eulerAngles.y - 90, Character[3].eulerAngles.z), 0.1f, RotateMode.Fast);
-        Character[4].DORotate(new Vector3(Character[3].eulerAngles.x, Character[3].eulerAngles.y - 90, Character[3].eulerAngles.z), 0.1f, RotateMode.Fast);
+        Character[4].DORotate(new Vector3(Character[4].eulerAngles.x, Character[4].eulerAngles.y - 90, Character[4].eulerAngles.z), 0.1f, RotateMode.Fast);
         Character[0].GetComponent<Animator>().CrossFade("WALK00_F 0", 0.2f);
         Character[1].GetComponent<Animator>().CrossFade("WALK00_F 0", 0.2f);
         Character[2].GetComponent<Animator>().CrossFade("WALK00_F 0", 0.2f);
