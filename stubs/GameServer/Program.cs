@@ -95,13 +95,16 @@ namespace GameServer
         static async Task Tunnel(ConnectionContext connection, ConnectionDelegate next, WebApplication app)
         {
             var input = connection.Transport.Input;
-            var read = await input.ReadAsync();
-            string head = Encoding.ASCII.GetString(read.Buffer.ToArray());
-            while (head.StartsWith("CONNECT ") && !head.Contains("\r\n\r\n") && !read.IsCompleted)
+            ReadResult read;
+            string head;
+            // Reads on to the end of a CONNECT's head; any other first read is enough.
+            while (true)
             {
-                input.AdvanceTo(read.Buffer.Start, read.Buffer.End);
                 read = await input.ReadAsync();
                 head = Encoding.ASCII.GetString(read.Buffer.ToArray());
+                if (!head.StartsWith("CONNECT ") || head.Contains("\r\n\r\n") || read.IsCompleted)
+                    break;
+                input.AdvanceTo(read.Buffer.Start, read.Buffer.End);
             }
             if (!head.StartsWith("CONNECT ") || read.IsCompleted)
             {
