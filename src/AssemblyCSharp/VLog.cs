@@ -16,8 +16,6 @@ namespace AssemblyCSharp
 		{
 			string str = string.Empty;
 			foreach (object obj in LogMessage) {
-				string text = string.Empty;
-				text = ((!(obj is string)) ? obj?.ToString () : ((string)obj));
 				// Each argument is followed by "=>", so d("a", 1) logs "a=>1=>".
 				str += obj;
 				str += "=>";
