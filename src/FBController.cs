@@ -59,8 +59,6 @@ public class FBController
 	//facebook Call back
 	private void AuthCallback(ILoginResult result) {
 		if (FB.IsLoggedIn) {
-			AccessToken AT = AccessToken.CurrentAccessToken;
-
 			// The email field is only present if the user granted the email permission.
 			FB.API("/me?fields=id,first_name,last_name,email", HttpMethod.GET, this.FBAPICallback);
 		} else {
