@@ -74,10 +74,8 @@ public class Config
 	/// </summary>
 	public static LoginModel GetLoginData()
 	{
-		LoginModel loginModel = null;
 		string LoginJson=PlayerPrefs.GetString (KEY_LOGIN_DATA);
-		loginModel=JsonUtility.FromJson<LoginModel>(LoginJson);
-		return loginModel;
+		return JsonUtility.FromJson<LoginModel>(LoginJson);
 	}
 
 	public static void SetSoundEffectSetting(bool SoundEffectValue)
@@ -151,8 +149,7 @@ public class Config
     public static string GetDeviceToken()
 	{
 		// Returns the fixed placeholder "123456" when no token has been stored.
-		string value = PlayerPrefs.GetString (KEY_DEVICE_TOKEN, "123456");
-		return value;
+		return PlayerPrefs.GetString (KEY_DEVICE_TOKEN, "123456");
 	}
 
 	/// <summary>

@@ -22,10 +22,8 @@ public class Utils
 
     public static LoginResponse.LoginModel GetLoginData()
     {
-        LoginResponse.LoginModel loginResponse = null;
         string loginData = PlayerPrefs.GetString(KEY_LOGIN_DATA);
-        loginResponse = JsonUtility.FromJson<LoginResponse.LoginModel>(loginData);
-        return loginResponse;
+        return JsonUtility.FromJson<LoginResponse.LoginModel>(loginData);
     }
 
     public static string GetDeviceType()
