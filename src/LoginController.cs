@@ -107,16 +107,16 @@ public class LoginController : MonoBehaviour
                     popUpForgotPassword.SetActive(false);
                     ProgressDialog.Hide();
                     InputForgotPassword.text = string.Empty;
-                   ForgotpasswordModel.ForgotpasswordModel notificationinfo = JsonUtility.FromJson<ForgotpasswordModel.ForgotpasswordModel>(response);
-                    if (notificationinfo != null)
+                   ForgotpasswordModel.ForgotpasswordModel forgotPasswordResponse = JsonUtility.FromJson<ForgotpasswordModel.ForgotpasswordModel>(response);
+                    if (forgotPasswordResponse != null)
                     {
-                        if (notificationinfo.response.status == 1)
+                        if (forgotPasswordResponse.response.status == 1)
                         {
-                            AlertDialog.Show(notificationinfo.response.success, false);
+                            AlertDialog.Show(forgotPasswordResponse.response.success, false);
                         }
                         else
                         {
-                            AlertDialog.Show(notificationinfo.response.message, false); ;
+                            AlertDialog.Show(forgotPasswordResponse.response.message, false); ;
                         }
                     }
 
