@@ -249,7 +249,7 @@ public class ProfileController : MonoBehaviour {
                 else {
                     AlertDialog.Show("An Error occurred during update profile, please try again later", false);
                 }
-            }, a => {
+            }, message => {
                 ProgressDialog.Hide();
                 UpdateNameDialog.SetActive(false);
                 AlertDialog.Show("An Error occurred during update profile, please try again later", false);
