@@ -27,7 +27,7 @@ public class RestURL
 	public static readonly string JOIN_ROOM = BASE_URL + "users/joinRooms.json";
 	public static readonly string UN_JOIN_ROOM = BASE_URL + "users/unJoinFromRoom.json";
 	public static readonly string GET_CHAT_HISTORY = BASE_URL + "users/getMyChat.json";
-	public static readonly string ADD_TOC_CHAT_HISTORY = BASE_URL + "users/saveChatHistory.json";
+	public static readonly string ADD_TO_CHAT_HISTORY = BASE_URL + "users/saveChatHistory.json";
 	public static readonly string FOLLOW_UNFOLLOW = BASE_URL + "users/userFollowUnfollow.json";
 	public static readonly string KICK_USER = BASE_URL + "users/ownerDeleteUserFromRoom.json";
 	public static readonly string ALL_MYSTERY_BOX = BASE_URL + "users/getAllMistryBox.json";

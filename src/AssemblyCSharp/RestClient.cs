@@ -199,7 +199,7 @@ namespace AssemblyCSharp
             form.AddField("user_id", userId);
             form.AddField("room_id", roomID);
             form.AddField("message", message);
-            WWW www = new WWW(RestURL.ADD_TOC_CHAT_HISTORY, form);
+            WWW www = new WWW(RestURL.ADD_TO_CHAT_HISTORY, form);
             StartCoroutine(WaitForRequest(www, Success, Failure));
         }
 
