@@ -116,7 +116,7 @@ public class LoginController : MonoBehaviour
                         }
                         else
                         {
-                            AlertDialog.Show(forgotPasswordResponse.response.message, false); ;
+                            AlertDialog.Show(forgotPasswordResponse.response.message, false);
                         }
                     }
 
