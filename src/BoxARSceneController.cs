@@ -82,7 +82,7 @@ public class BoxARSceneController : MonoBehaviour
         {
             Vector3 floorPosition;
             Quaternion floorOrientation;
-            bool isTracking = _kudanTracker.FloorPlaceGetPose(out floorPosition, out floorOrientation);
+            _kudanTracker.FloorPlaceGetPose(out floorPosition, out floorOrientation);
             Debug.Log("floorPosition :--- " + floorPosition.x + "," + floorPosition.y + "," + floorPosition.z
                 + "---------floorOrientation :--- " + floorOrientation.x + "," + floorOrientation.y + "," + floorOrientation.z + "," + floorOrientation.w);
             // The measured floor pose is only logged; tracking always starts from this fixed pose.
@@ -260,10 +260,10 @@ public class BoxARSceneController : MonoBehaviour
             ProgressDialog.Hide();
             Debug.Log("UseCoin response :- " + response);
 
-            UserMysteryBoxResponse userCoinResponse = JsonFx.Json.JsonReader.Deserialize<UserMysteryBoxResponse>(response);
+            UserMysteryBoxResponse mysteryBoxResponse = JsonFx.Json.JsonReader.Deserialize<UserMysteryBoxResponse>(response);
 
             // Any response that parses leaves the scene only after the player taps OK.
-            if (userCoinResponse != null)
+            if (mysteryBoxResponse != null)
             {
                 string message = "You have captured a mystery box";
                 AlertDialog.Show(message, () => {
