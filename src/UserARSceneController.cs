@@ -51,7 +51,7 @@ public class UserARSceneController : MonoBehaviour {
 
         StarImageScript starAnim = StarImage.GetComponent<StarImageScript>();
 
-        starAnim.SetAnimEndDelegate(new StarImageScript.AnimEnd(StarAnimEnd));
+        starAnim.SetAnimEndDelegate(StarAnimEnd);
 
         BackButton.onClick.AddListener(()=> {
             StartCoroutine(LoadMapScene());
@@ -85,7 +85,7 @@ public class UserARSceneController : MonoBehaviour {
 
         }
 
-        GameObject TargetCoinInstantiate = Instantiate(Resources.Load(charPath) as GameObject) as GameObject;
+        GameObject TargetCoinInstantiate = Instantiate(Resources.Load(charPath) as GameObject);
         TargetCoinInstantiate.SetActive(true);
         TargetCoinInstantiate.transform.SetParent(this.targetParent.transform, false);
 
@@ -200,7 +200,7 @@ public class UserARSceneController : MonoBehaviour {
         flickCoin.transform.localScale = flickCoinInitialScale;
         flickCoin.transform.localPosition = flickCoinInitialPosition;
         }
-        flickCoin.GetComponent<BitCoin>().setBitCoinDelegate(new BitCoin.OnCollisionEnter_BitCoin(OnCollisionEnter_BitCoin));
+        flickCoin.GetComponent<BitCoin>().setBitCoinDelegate(OnCollisionEnter_BitCoin);
 
         targetCoin.GetComponent<BoxCollider>().enabled = false;
         flickCoin.GetComponent<Rigidbody>().isKinematic = true;
@@ -277,7 +277,7 @@ public class UserARSceneController : MonoBehaviour {
         RestClient.AttackUser(UserID, OtherUserID, (string response) => {
 
             ProgressDialog.Hide();
-            UserAttackResponse userAttackResponse = JsonUtility.FromJson<UserAttackResponse>(response);
+            JsonUtility.FromJson<UserAttackResponse>(response);
 
             AssemblyCSharp.VLog.d("response", response);
 
