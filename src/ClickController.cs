@@ -137,7 +137,7 @@ public class ClickController : MonoBehaviour {
         // on the map.
         foreach (GameObject Bitcoin in CoinsList)
         {
-            Destroy(Bitcoin as GameObject);
+            Destroy(Bitcoin);
         }
         CoinsList.Clear();	
 		string userID = Config.GetLoginData().response.data.id.ToString();
@@ -161,7 +161,7 @@ public class ClickController : MonoBehaviour {
 					Debug.Log("dataSize: "+ coins.Length);
 					for (int i = 0; i < coins.Length; i++) {
 						// The server's coordinates use a '.' separator, whatever the device's locale.
-						GeoPoint coinGeoPoint = new GeoPoint((float)float.Parse(coins[i].latitude, System.Globalization.CultureInfo.InvariantCulture), (float)float.Parse(coins[i].longitude, System.Globalization.CultureInfo.InvariantCulture));
+						GeoPoint coinGeoPoint = new GeoPoint(float.Parse(coins[i].latitude, System.Globalization.CultureInfo.InvariantCulture), float.Parse(coins[i].longitude, System.Globalization.CultureInfo.InvariantCulture));
 						GameObject bitcoin = Instantiate (Resources.Load ("NewBitcoin")) as GameObject;
 						ObjectPosition bitcoinPosition = bitcoin.GetComponent<ObjectPosition> ();
 						BitcoinController bitcoinController = bitcoin.GetComponent<BitcoinController>();
@@ -182,7 +182,7 @@ public class ClickController : MonoBehaviour {
     {
 		foreach (GameObject boxObect in BoxList)
 		{
-			Destroy(boxObect as GameObject);
+			Destroy(boxObect);
 		}
 		BoxList.Clear();
 		string userID = Config.GetLoginData().response.data.id.ToString();
@@ -206,7 +206,7 @@ public class ClickController : MonoBehaviour {
 					System.Collections.Generic.List<com.sybero.mysterybox.allboxes.MysteryBoxData> box = boxResponse.response.data;
 					Debug.Log("dataSize: "+ box.Count);
 					for (int i = 0; i < box.Count; i++) {
-						GeoPoint boxGeoPoint = new GeoPoint((float)float.Parse(box[i].latitude, System.Globalization.CultureInfo.InvariantCulture), (float)float.Parse(box[i].longitude, System.Globalization.CultureInfo.InvariantCulture));
+						GeoPoint boxGeoPoint = new GeoPoint(float.Parse(box[i].latitude, System.Globalization.CultureInfo.InvariantCulture), float.Parse(box[i].longitude, System.Globalization.CultureInfo.InvariantCulture));
 						// In testing mode the last box is placed on the player's own position so
 						// it is within tap range.
 						if(isTesting&&i==box.Count-1)
@@ -216,7 +216,7 @@ public class ClickController : MonoBehaviour {
 						// Range(0, 4) yields 0 to 3, so BoxMaterials must hold at least four
 						// materials.
 						int randomNUmber = UnityEngine.Random.Range(0, 4);
-						GameObject mysteryBox = Instantiate (BoxPrefab) as GameObject;
+						GameObject mysteryBox = Instantiate (BoxPrefab);
 						//Assign random material
 						mysteryBox.GetComponent<MeshRenderer>().material = BoxMaterials[randomNUmber];
 						ObjectPosition boxPosition = mysteryBox.GetComponent<ObjectPosition> ();
