@@ -33,7 +33,6 @@ public class SingleFingerRotationGesture : UIGesture
         var e = touches.GetEnumerator();
         e.MoveNext();
         var t = e.Current;
-        var cam = Camera.main;
         var screenCenter = new Vector2(Screen.width / 2, Screen.height / 2);
         var newVector = t.Position;
         var oldVector = t.PreviousPosition;
