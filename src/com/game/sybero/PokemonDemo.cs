@@ -312,11 +312,11 @@ namespace com.game.sybero
 					int photonId = PhotonNetwork.player.ID;
 					object[] datas = content as object[];
 
-					int Id = (int)datas[0];
-					bool Flag = (bool)datas[1];
+					int TargetId = (int)datas[0];
+					bool IsTalking = (bool)datas[1];
 
-					if(Id != photonId && Id != GLOBAL_AUDIO_GROUP) return;
-					if(Flag)
+					if(TargetId != photonId && TargetId != GLOBAL_AUDIO_GROUP) return;
+					if(IsTalking)
 					{
 						if(TalkButtonMap.ContainsKey(senderId))
 						{
