@@ -616,8 +616,8 @@ namespace com.game.sybero
 			} else {
 				if (CreateRoom) {
 					RoomOptions roomOptions = new RoomOptions () { MaxPlayers = 25};
-					string RandomString = Config.GetLoginData ().response.data.id.ToString () + "public_room";
-					PhotonNetwork.JoinOrCreateRoom (RandomString, roomOptions, TypedLobby.Default);
+					string RoomName = Config.GetLoginData ().response.data.id.ToString () + "public_room";
+					PhotonNetwork.JoinOrCreateRoom (RoomName, roomOptions, TypedLobby.Default);
 				} else {
 					PhotonNetwork.JoinRandomRoom ();
 				}
