@@ -131,7 +131,7 @@ namespace com.game.sybero
 			double lastLocUpdate = 0;
 			GeoPoint point = null;
 			int i = 0;
-			int counter = 1;
+			int direction = 1;
 			while (true)
 			{
 				if (!Application.isEditor)
@@ -187,14 +187,14 @@ namespace com.game.sybero
 						// Index i bounces between the first and last dummy entries:
 						// 0,1,…,9,8,…,0,1 with ten entries.
 						if (i == DummyPositions.Count - 1) {
-							counter = -1;
+							direction = -1;
 						}
-						if (i == 0 && counter == -1) {
-							counter = 1;
+						if (i == 0 && direction == -1) {
+							direction = 1;
 						}
 						DummyPos dummyPosition = DummyPositions [i];
 						loc.setLatLon_deg (dummyPosition.lat, dummyPosition.lng);
-						i = i + counter;
+						i = i + direction;
 					}
 				}
 
