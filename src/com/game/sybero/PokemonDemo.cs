@@ -261,8 +261,7 @@ namespace com.game.sybero
 
 			if (!p.Raycast(ray, out dist)) return null;
 
-			Vector3 hitPoint = ray.GetPoint(dist);
-			return hitPoint;
+			return ray.GetPoint(dist);
 		}
 
 		private void init()
@@ -378,7 +377,6 @@ namespace com.game.sybero
 				CharacterName = "Character4";
 				break;
 			}
-			Vector3 activeModelPosition = GetPosition (player_loc.loc.lat_d, player_loc.loc.lon_r);
 			// The prefab is parented to the player marker, so it follows the marker's map position
 			// through its parent rather than its own position.
 			GameObject Character = PhotonNetwork.Instantiate(CharacterName, Vector3.zero, Quaternion.identity, 0);
@@ -403,7 +401,6 @@ namespace com.game.sybero
 		/// </summary>
 		private void AddPlayer(int Id)
 		{
-			int Count = PhotonNetwork.otherPlayers.Length;
 			PhotonPlayer remote_player = PhotonPlayer.Find(Id);
 			string JsonString = (string)remote_player.CustomProperties ["User"];
 			string DisplayName = string.Empty;
