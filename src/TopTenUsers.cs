@@ -66,8 +66,8 @@ public class TopTenUsers : MonoBehaviour
 		RClient.GetTopTenUserList (LoginData.response.data.id.ToString(),response => 
 		{
 
-			TopTenModelResponse.TopTenModel FollowingListResponse = JsonReader.Deserialize <TopTenModelResponse.TopTenModel> (response);
-            List<TopTenModelResponse.User> UserList = FollowingListResponse.response.data.Users;
+			TopTenModelResponse.TopTenModel TopTenResponse = JsonReader.Deserialize <TopTenModelResponse.TopTenModel> (response);
+            List<TopTenModelResponse.User> UserList = TopTenResponse.response.data.Users;
 
             //insert all data again in list
             for (int i = 0; i < UserList.Count; i++)
@@ -141,8 +141,8 @@ public class TopTenUsers : MonoBehaviour
     void FollowUnFollowUser(string followUserId)
     {
         MyRoomResponse.MyRoomModel mgroup = Config.GetMyGroup();
-        LoginResponse.LoginModel RegisterResponseItem = Config.GetLoginData();
-        int UserId = RegisterResponseItem.response.data.id;
+        LoginResponse.LoginModel LoginData = Config.GetLoginData();
+        int UserId = LoginData.response.data.id;
         ProgressDialog.SetActive(true);
 		RClient.FollowUnFollowUser(UserId.ToString(), followUserId, (mgroup == null ? "" : mgroup.response.data.room_id.ToString()), (string response) =>
         {
