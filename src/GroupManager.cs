@@ -382,7 +382,6 @@ public class GroupManager : Photon.PunBehaviour
 	IEnumerator ShowLayout()
 	{
 		// get the RectTransform component of the menu.
-		RectTransform canvasTransform = GameObject.Find("NewMenu").GetComponent<RectTransform>();
 		RectTransform myTransform = GetComponent<RectTransform>();
 
 		// use transform to move down the menu with a 25 pixels/frame.
@@ -927,7 +926,6 @@ public class GroupManager : Photon.PunBehaviour
 				raiseEventOptions1.Receivers = ReceiverGroup.All;
 				PhotonNetwork.RaiseEvent(VOICE_CALL_END, null, true, raiseEventOptions1);
 
-				int myPlayerId1 = PhotonNetwork.player.ID;
 				ExitGames.Client.Photon.Hashtable roomProps1 = PhotonNetwork.room.CustomProperties;
 				if (roomProps1.ContainsKey(SPEAKER_ID))
 				{
