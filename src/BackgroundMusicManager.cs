@@ -24,9 +24,6 @@ public class BackgroundMusicManager : MonoBehaviour
         //Assign AudioSource
 		BackgroundMusic = GetComponent<AudioSource>();
         
-        //Read BGM playing state from saved data
-		bool IsPlay = Config.GetBackGroundMusicSetting();
-		
         //If music controller object is already created and exists and its not this controller then destroy it
 		if (instance != null && instance != this){
 			Destroy(this.gameObject);
