@@ -117,7 +117,7 @@ public class GameMenuController : MonoBehaviour
 	{
 		yield return null;
 
-		AsyncOperation ao = SceneManager.UnloadSceneAsync(Scenes.GAME_MENU_SCENE);
+		SceneManager.UnloadSceneAsync(Scenes.GAME_MENU_SCENE);
 	}
 
 	void LoadSceneAdditive(string scene)
