@@ -63,7 +63,7 @@ public class BuyCoinsController : MonoBehaviour , IAPPurchaser.IAPCallbacks
 
                         plan.image = iapResponse.response.base_path + plan.image;
 
-                        GameObject IAPItemInstantiate = Instantiate(IAPPreab) as GameObject;
+                        GameObject IAPItemInstantiate = Instantiate(IAPPreab);
                         IAPItemInstantiate.SetActive(true);
                         IAPItemInstantiate.transform.SetParent(this.IAPListParent.transform, false);
 

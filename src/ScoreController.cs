@@ -86,7 +86,7 @@ public class ScoreController : MonoBehaviour, TabManager.TabCallbacks
                 {
                     foreach (MyMysteryBox boxItem in boxResponse.response.data)
                     {
-                        GameObject listObj = Instantiate(BoxListPrefab) as GameObject;
+                        GameObject listObj = Instantiate(BoxListPrefab);
                         listObj.GetComponent<BoxItem>().setData(boxResponse.response.base_path, boxItem);
                         listObj.GetComponent<BoxItem>().RedeemButton.onClick.AddListener(() =>
                         {

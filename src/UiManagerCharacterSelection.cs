@@ -117,7 +117,7 @@ public class UiManagerCharacterSelection : MonoBehaviour
         // Needs an entry for every avatar index, each with at least seven categories.
         for (int i = 0; i < CharacterCustomImage[CharNo].data[selectionObjectNo].spObject.Length; i++)
         {
-            GameObject obj = Instantiate(Prefeb) as GameObject;
+            GameObject obj = Instantiate(Prefeb);
             obj.transform.SetParent(Parent, false);
 
             Button btnCharacterObject = obj.GetComponent<PrefebScript>().btnObject;
