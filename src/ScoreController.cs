@@ -39,10 +39,10 @@ public class ScoreController : MonoBehaviour, TabManager.TabCallbacks
 
     void SetScore()
     {
-        LoginResponse.LoginModel loginView = Config.GetLoginData();
-        if (loginView != null)
+        LoginResponse.LoginModel loginData = Config.GetLoginData();
+        if (loginData != null)
         {
-            string satoshi = string.Empty + loginView.response.data.satoshi;
+            string satoshi = string.Empty + loginData.response.data.satoshi;
             TextScore.text = satoshi;
         }
     }
@@ -72,8 +72,8 @@ public class ScoreController : MonoBehaviour, TabManager.TabCallbacks
 
     private void GetMyMysteryBoxes()
     {
-        LoginResponse.LoginModel loginView = Config.GetLoginData();
-        string UserId = loginView.response.data.id.ToString();
+        LoginResponse.LoginModel loginData = Config.GetLoginData();
+        string UserId = loginData.response.data.id.ToString();
         Utils.DestroyChilds(ListParent.transform);
         progressDialog.Show();
         restClient.getAllMyMysteryBoxes(UserId, response =>
