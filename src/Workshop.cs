@@ -8,9 +8,9 @@ public class Workshop : MonoBehaviour {
     // Use this for initialization
     void Start () {
         
-        Vector3 p =  Character.transform.localEulerAngles;
+        Vector3 previousAngles =  Character.transform.localEulerAngles;
         Character.transform.localEulerAngles = new Vector3(0, 180, 0);
-        Debug.Log(p.ToString());
+        Debug.Log(previousAngles.ToString());
     }
     
     // Update is called once per frame
