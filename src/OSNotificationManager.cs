@@ -50,7 +50,7 @@ public class OSNotificationManager : MonoBehaviour
     OneSignal.subscriptionObserver += OneSignal_subscriptionObserver;
     if (!Application.isEditor)
     {
-      OneSignal.GetPermissionSubscriptionState();
+      var deviceState = OneSignal.GetPermissionSubscriptionState();
     }
 
     Invoke("ConfigSettings", 1.0f);

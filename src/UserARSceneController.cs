@@ -277,7 +277,7 @@ public class UserARSceneController : MonoBehaviour {
         RestClient.AttackUser(UserID, OtherUserID, (string response) => {
 
             ProgressDialog.Hide();
-            JsonUtility.FromJson<UserAttackResponse>(response);
+            UserAttackResponse userAttackResponse = JsonUtility.FromJson<UserAttackResponse>(response);
 
             AssemblyCSharp.VLog.d("response", response);
 
