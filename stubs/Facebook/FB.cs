@@ -33,11 +33,6 @@ namespace Facebook.Unity
         public IDictionary<string, object> ResultDictionary { get; set; } = new Dictionary<string, object>();
     }
 
-    public class AccessToken
-    {
-        public static AccessToken CurrentAccessToken { get; internal set; }
-    }
-
     public static class FB
     {
         /// <summary>Test-only: the profile of the user who signs in (keys as the Graph API gives
@@ -57,25 +52,14 @@ namespace Facebook.Unity
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
         {
-            var profile = TestProfile;
             var result = new Result();
-            if (profile != null)
-            {
-                IsLoggedIn = true;
-                AccessToken.CurrentAccessToken = new AccessToken();
-            }
-            else
-            {
-                IsLoggedIn = false;
-                AccessToken.CurrentAccessToken = null;
-            }
+            IsLoggedIn = TestProfile != null;
             if (callback != null) Engine.NextFrame(() => callback(result));
         }
 
         public static void LogOut()
         {
             IsLoggedIn = false;
-            AccessToken.CurrentAccessToken = null;
         }
 
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null)
