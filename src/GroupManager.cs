@@ -196,10 +196,10 @@ public class GroupManager : Photon.PunBehaviour
 
 		GroupCreateButton.onClick.AddListener(() =>
 		{
-			createGroupDialog.Show(new CreateGroupDialog.CreateDialogDelegate((string title) =>
+			createGroupDialog.Show((string title) =>
 			{
 				CreateGroup(title);
-			}));
+			});
 		});
 
 		OverFlowMenuButton.onClick.AddListener(() =>
