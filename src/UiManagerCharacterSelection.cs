@@ -277,6 +277,7 @@ public class UiManagerCharacterSelection : MonoBehaviour
 		this.SceneProgress.Show(false);
 		PlayerPrefs.SetInt("CharNO", CharNo);
 		// LoadScene waits 3 seconds before it starts loading the map.
+		StartCoroutine(DisconnectFromPhoton());
 		StartCoroutine(LoadScene(Scenes.MAP_SCENE));
     }
 

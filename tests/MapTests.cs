@@ -71,6 +71,16 @@ namespace Tests
         }
 
         [Fact]
+        public void Map_AfterCharacterSelectionFromTheMenuShowsTheNewCharacter()
+        {
+            OnMap();
+            Do("click GameMenuButton", "click CustomCharacter", "click btnNext", "wait 2", "click btnDone");
+            var screen = Do("wait 4");
+            Assert.Contains("[scenes: DemoMapScene]", screen);
+            Assert.Contains("Character Character1(Clone) at 540 960", screen);
+        }
+
+        [Fact]
         public void Map_SavedGroupIsTheRoomJoined()
         {
             NewDevice();
