@@ -201,6 +201,8 @@ namespace Tests
             update[0] = 26.7866;
             update[2] = bob.ID;
             other.GetComponent<PhotonView>().ReceiveUpdate(update);
+            // Coins and boxes fall at random: one that stands in front of Bob is put away, so the tap reaches him.
+            while (!InFront(other)) { Physics.Raycast(Camera.main.ScreenPointToRay(Camera.main.WorldToScreenPoint(other.transform.position)), out var hit); hit.transform.gameObject.SetActive(false); }
             Assert.Contains("[scenes: UserARScene]", Tap(other));
             Assert.Equal(5, PlayerPrefs.GetInt("SelectedID"));
             Assert.Equal(3, PlayerPrefs.GetInt("SelectedChar"));
